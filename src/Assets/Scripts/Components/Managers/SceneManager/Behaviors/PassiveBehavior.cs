@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PassiveBehaviour : ScriptableObject
+{
+    public virtual void OnBehaviourUpdate(IngredientScript ingredient)
+    {
+
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ChargeBehaviourVariables : BehaviourVariables {
+    public float timer;
+	public ChargeState state;
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class CharmBehaviourVariables : BehaviourVariables {
+    public IngredientScript ingredientToCharm;
+}

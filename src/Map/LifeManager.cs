@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class LifeManager : MonoBehaviour {
+
+    void Start() {
+
+    }
+
+    void Update() {
+
+    }
+}
