@@ -147,7 +147,7 @@ public class Map : MonoBehaviour {
             levelButtonScript = newButton.GetComponent<LevelButton>();
             levelButtons.Add(levelButtonScript);
             levelButtonScript.level = MenuManager.Instance.worlds[worldIndex].levels[levelIndex];
-            levelButtonScript.level.bestScore = MenuManager.Instance.bestScores[levelIndex];
+            levelButtonScript.level.bestScore = MenuManager.Instance.bestScores[currentIndex];
 
             levelButtonScript.level.worldIndex = worldIndex;
             levelButtonScript.level.index = levelIndex;

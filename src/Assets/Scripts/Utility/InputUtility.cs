@@ -3,6 +3,11 @@ using UnityEngine;
 public static class InputUtility
 {
     public static bool blockInput = false;
+
+    public enum InputType
+    {
+        SPAWN_BUTTON
+    }
     
     public static bool Pressed(int id = 0)
     {
@@ -16,6 +21,16 @@ public static class InputUtility
             }
         }
 
+        return false;
+    }
+
+    // SPAWN_BUTTON: a tap of any finger (closes a tutorial panel)
+    public static bool Pressed(InputType type)
+    {
+        for (int i = 0; i < Input.touches.Length; i++)
+        {
+            if (Pressed(Input.touches[i].fingerId)) return true;
+        }
         return false;
     }
 

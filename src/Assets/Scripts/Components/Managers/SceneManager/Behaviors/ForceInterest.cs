@@ -1,0 +1,7 @@
+public enum ForceInterest
+{
+    Alignement,
+    Ingredient,
+    Transformation,
+    Activation
+}

@@ -1,0 +1,6 @@
+public enum ForceParticle
+{
+    None,
+    Stress,
+    Crying
+}

@@ -1,0 +1,5 @@
+public enum ForceState
+{
+    Approach,
+    Avoid
+}

@@ -1,0 +1,5 @@
+public enum CuttingHoleState
+{
+    Closed,
+    Open
+}

@@ -1,0 +1,5 @@
+public enum KnifeState
+{
+    In,
+    Out
+}

@@ -1,0 +1,5 @@
+public enum ChargeState
+{
+    ChargingUp,
+    InCharge
+}

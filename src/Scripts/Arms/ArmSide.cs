@@ -1,0 +1,5 @@
+public enum ArmSide
+{
+    Left,
+    Right
+}

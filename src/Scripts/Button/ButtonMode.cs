@@ -1,0 +1,6 @@
+public enum ButtonMode
+{
+    Hold,
+    Toggle,
+    Impulse
+}

@@ -1,0 +1,5 @@
+public enum LaserState
+{
+    Null,
+    Firing
+}

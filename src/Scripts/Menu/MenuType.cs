@@ -1,0 +1,7 @@
+public enum MenuType
+{
+    main,
+    map,
+    recipeBook,
+    pantry
+}

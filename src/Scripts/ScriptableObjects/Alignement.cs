@@ -1,0 +1,6 @@
+public enum Alignement
+{
+    Good,
+    Neutral,
+    Evil
+}
