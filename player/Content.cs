@@ -51,9 +51,9 @@ public static class Content
         settings.panickDuration = 1.5f;
         settings.panickDistance = 3f;
 
-        meat = Family("Meat", 4f, 2f, 12f, 8f, 0.1f);
-        veggies = Family("Veggies", 3f, 1.5f, 10f, 7f, 0.05f);
-        fruit = Family("Fruit", 2f, 1f, 8f, 6f, 0f);
+        meat = Family("Meat", 2.5f, 1.5f, 8f, 6f, 0.1f);
+        veggies = Family("Veggies", 2f, 1f, 7f, 5f, 0.05f);
+        fruit = Family("Fruit", 1.5f, 1f, 6f, 5f, 0f);
 
         wander = ScriptableObject.CreateInstance<WanderBehaviour>();
         wander.name = "Wander";
@@ -155,6 +155,9 @@ public static class Content
         levels[1].initialIngredients.Add(artichoke);
         levels[2].initialIngredients.Add(ingredients["Fig"]);
         levels[2].initialIngredients.Add(beef);
+        levels[3].initialIngredients.AddRange(new[] { chicken, ingredients["Tomato"] });
+        levels[4].initialIngredients.AddRange(new[] { beef, ingredients["Carrot"] });
+        levels[5].initialIngredients.AddRange(new[] { ingredients["Salmon"], ingredients["Fig"] });
     }
 
     static IngredientFamily Family(string name, float uncutCooking, float cutCooking, float uncutBurning, float cutBurning, float offset)

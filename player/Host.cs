@@ -1,0 +1,66 @@
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+// The host's part of the stand-in engine: sets the data folder and the screen, builds the content and registers
+// the scenes, loads the first scene, feeds a finger's touches and keys, and runs the frames (60 per second).
+public static class Host
+{
+    public const string DataFolderVariable = "SKEWIT_DATA";
+
+    public static string DefaultDataFolder =>
+        Environment.GetEnvironmentVariable(DataFolderVariable) ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".skewit");
+
+    public static void Boot(string dataFolder, int seed = 1)
+    {
+        Engine.Reset();
+        UnityEngine.Random.InitState(seed);
+        Screen.width = 1080;
+        Screen.height = 1920;
+        Directory.CreateDirectory(dataFolder);
+        Application.persistentDataPath = dataFolder;
+        Prefabs.Build();
+        Content.Build();
+        Scenes.Register();
+    }
+
+    public static void Load(string scene) => Engine.LoadSceneNow(scene);
+
+    public static void Down(int finger, Vector2 position) { Input.TouchDown(finger, position); Engine.Frame(); }
+    public static void Move(int finger, Vector2 position) { Input.TouchMove(finger, position); Engine.Frame(); }
+    public static void Up(int finger) { Input.TouchUp(finger); Engine.Frame(); }
+    public static void Key(KeyCode key) { Input.PressKey(key); Engine.Frame(); }
+    public static void Wait(float seconds) => Engine.Run(seconds);
+
+    /// <summary>Where a point of the world is on the screen, in pixels.</summary>
+    public static Vector2 OnScreen(Vector3 world) => Camera.main.WorldToScreenPoint(world);
+
+    public static void Tap(Vector3 world)
+    {
+        Down(0, OnScreen(world));
+        Up(0);
+    }
+
+    /// <summary>One input line: down F X Y, move F X Y, up F, key K, wait S. False when it is not understood.</summary>
+    public static bool Command(string line)
+    {
+        string[] w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 0 || w[0].StartsWith("#")) return true;
+        try
+        {
+            switch (w[0])
+            {
+                case "down": Down(int.Parse(w[1]), new Vector2(Number(w[2]), Number(w[3]))); return true;
+                case "move": Move(int.Parse(w[1]), new Vector2(Number(w[2]), Number(w[3]))); return true;
+                case "up": Up(int.Parse(w[1])); return true;
+                case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); return true;
+                case "wait": Wait(Number(w[1])); return true;
+            }
+        }
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException) { }
+        return false;
+    }
+
+    static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+}
