@@ -51,3 +51,140 @@ public class KitchenTests : Play
         NoErrors();
     }
 }
+
+public class StationTests : Play
+{
+    static bool Playing(string sound) => FindAll<AudioSource>().Any(a => a.isPlaying && a.clip != null && a.clip.name == sound);
+
+    [Fact]
+    public void ButtonsHoldToggleAndImpulse()
+    {
+        StartLevel("Kitchen3");
+        Quiet();
+        ButtonScript hold = Find<HotPlateScript>().button;
+        Host.Down(0, Host.OnScreen(Kitchen.hotPlateButton));
+        Host.Wait(0.1f);
+        Assert.Equal(ButtonState.On, hold.state);
+        Assert.True(Playing("buttonPress"));
+        Host.Up(0);
+        Host.Wait(0.1f);
+        Assert.Equal(ButtonState.Off, hold.state);
+        Assert.True(Playing("buttonRelease"));
+
+        ButtonScript toggle = Find<LaserScript>().buttons[0];
+        Tap(Kitchen.laserButton);
+        Assert.Equal(ButtonState.On, toggle.state);
+        Assert.True(Playing("toggleOn"));
+        Host.Wait(0.2f);
+        Tap(Kitchen.laserButton);
+        Assert.Equal(ButtonState.Off, toggle.state);
+
+        ButtonScript impulse = Find<CuttingPlateScript>().buttons[0];
+        Host.Down(0, Host.OnScreen(Kitchen.cuttingPlateButton));
+        Assert.Equal(ButtonState.On, impulse.state);
+        Host.Up(0);
+        Host.Wait(0.1f);
+        Assert.Equal(ButtonState.Off, impulse.state);
+
+        // An ingredient dropped on a held button keeps it on while it stays there
+        IngredientScript chicken = Spawn("Chicken", new Vector3(0, 0.5f, 6));
+        Drag(chicken.cTransform.position, Kitchen.hotPlateButton);
+        Host.Wait(0.8f);
+        Assert.Equal(ButtonState.On, hold.state);
+        NoErrors();
+    }
+
+    [Fact]
+    public void KnifeCutsThenCrushes()
+    {
+        StartLevel("Kitchen3");
+        Quiet();
+        Spawn("Chicken", Kitchen.cuttingPlate);
+        Host.Wait(0.2f);
+        Tap(Kitchen.cuttingPlateButton);
+        Host.Wait(1.5f);
+        IngredientScript cut = GameManager.Instance.ingredients.Single();
+        Assert.True(cut.cut);
+        Assert.Equal("Chicken", cut.ingredient.name);
+        cut.cTransform.position = Kitchen.cuttingPlate;
+        Host.Wait(0.5f);
+        Tap(Kitchen.cuttingPlateButton);
+        Host.Wait(1.5f);
+        Assert.Empty(GameManager.Instance.ingredients);
+        NoErrors();
+    }
+
+    [Fact]
+    public void HoleThrowsBackCutThroughThePortal()
+    {
+        StartLevel("Kitchen1");
+        Quiet();
+        Spawn("Tomato", Kitchen.cuttingHole);
+        Tap(Kitchen.cuttingHoleButton);
+        Host.Wait(1.5f);
+        IngredientScript back = GameManager.Instance.ingredients.Single();
+        Assert.True(back.cut);
+        Assert.Equal("Tomato", back.ingredient.name);
+        Host.Wait(6f);
+        Assert.True(back.cCollider.enabled);
+        Assert.True(Mathf.Abs(back.cTransform.position.y - 0.5f) < 0.2f);
+        NoErrors();
+    }
+
+    [Fact]
+    public void BearPawCutsWhatItSweeps()
+    {
+        StartLevel("Kitchen2");
+        Quiet();
+        IngredientScript carrot = Spawn("Carrot", (Kitchen.bearStart + Kitchen.bearEnd) / 2);
+        carrot.Stun(20f, false, false);
+        Host.Wait(Find<BearZoneScript>().frequency + 2f);
+        Assert.Contains(GameManager.Instance.ingredients, i => i.cut && i.ingredient.name == "Carrot");
+        NoErrors();
+    }
+
+    [Fact]
+    public void HotPlateBarbecueAndLaserCook()
+    {
+        StartLevel("Kitchen3");
+        Quiet();
+        IngredientScript onPlate = Spawn("Fig", Kitchen.hotPlate);
+        onPlate.Stun(20f, false, false);
+        Hold(Kitchen.hotPlateButton, Content.fruit.uncutCookingTime + 0.6f);
+        Assert.True(onPlate.cooked);
+        Assert.False(onPlate.burnt);
+
+        IngredientScript lasered = Spawn("Salmon", Kitchen.laserTarget);
+        Host.Wait(0.2f);
+        Tap(Kitchen.laserButton);
+        Host.Wait(0.2f);
+        Assert.True(lasered.cooked);
+
+        StartLevel("Kitchen2");
+        Quiet();
+        IngredientScript grilled = Spawn("Beef", Kitchen.barbecue + new Vector3(1.5f, 0.5f, 0));
+        grilled.Stun(20f, false, false);
+        Host.Wait(Content.meat.uncutCookingTime + 0.2f);
+        Assert.True(grilled.cooked);
+        IngredientScript carbonized = Spawn("Carrot", Kitchen.barbecue + new Vector3(0, 0.5f, 0));
+        Host.Wait(0.1f);
+        Assert.True(carbonized == null);
+        NoErrors();
+    }
+
+    [Fact]
+    public void OvercookedBurnsExplodesAndScaresNeighbours()
+    {
+        StartLevel("Kitchen3");
+        Quiet();
+        IngredientScript fig = Spawn("Fig", Kitchen.hotPlate, cut: false, cooked: true);
+        fig.Stun(20f, false, false);
+        IngredientScript neighbour = Spawn("Chicken", Kitchen.hotPlate + new Vector3(2.5f, 0, 0));
+        Hold(Kitchen.hotPlateButton, Content.fruit.uncutBurningTime + 0.6f);
+        Assert.True(fig == null);
+        Assert.DoesNotContain(fig, GameManager.Instance.ingredients);
+        Assert.True(neighbour.spiked);
+        Assert.True(neighbour.stressFX.isPlaying);
+        NoErrors();
+    }
+}
