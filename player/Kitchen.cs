@@ -60,6 +60,9 @@ public static class Kitchen
         if (plan.cuttingHole) buttons["cuttingHole"] = Button(cuttingHoleButton, ButtonMode.Impulse);
         if (plan.laser) buttons["laser"] = Button(laserButton, ButtonMode.Toggle);
 
+        // The fridge's particles read the handle before a finger moves it.
+        GameObject fridge = plan.fridge ? Fridge() : null;
+
         InteractionManagerManager fingers = Kit.Make<InteractionManagerManager>("InteractionManagerManager", null, Vector3.zero);
         for (int id = 0; id < 2; id++)
         {
@@ -168,14 +171,12 @@ public static class Kitchen
         Scenes.Opening(canvas);
         if (plan.dailyPanel) Scenes.DailyPanel(canvas);
 
-        GameObject fridge = null;
         if (plan.hotPlate) HotPlate(buttons["hotPlate"]);
         if (plan.cuttingPlate) CuttingPlate(buttons["cuttingPlate"]);
         if (plan.cuttingHole) CuttingHole(buttons["cuttingHole"], spawn.spawnZone);
         if (plan.barbecue) Barbecue();
         if (plan.bear) Bear();
         if (plan.laser) Laser(buttons["laser"]);
-        if (plan.fridge) fridge = Fridge();
         if (plan.eager) Kit.Box(Kit.Make("EagerZone", null, eagerZone), new Vector3(2.5f, 1f, 2.5f), true).gameObject.AddComponent<EagerZoneScript>();
         if (plan.tutorial > 0) Tutorial(plan.tutorial, canvas, fridge);
     }

@@ -187,4 +187,27 @@ public class StationTests : Play
         Assert.True(neighbour.stressFX.isPlaying);
         NoErrors();
     }
+
+    [Fact]
+    public void HandleOpensTheFridgeAndASpotFreezes()
+    {
+        StartLevel("Kitchen3");
+        Quiet();
+        FridgeDoorScript door = Find<FridgeDoorScript>();
+        ParticleSystem mist = Find<FridgeParticleScript>().openFridgePsys;
+        Drag(Kitchen.fridgeHandle, Kitchen.fridgeHandle + new Vector3(2f, 0, 0), 0.5f);
+        Host.Wait(1f);
+        Assert.True(Find<Handle>().transform.position.x > door.handle.minX + 1f);
+        Assert.True(door.transform.localPosition.y > door.openY - 0.1f);
+        Assert.True(mist.isPlaying);
+
+        IngredientScript salmon = Spawn("Salmon", Kitchen.fridgeSpots[1] + Vector3.up);
+        Host.Wait(0.5f);
+        Assert.True(salmon.frozen);
+        Assert.True(salmon.rb.isKinematic);
+        Assert.Same(salmon, salmon.currentSpot.currentIngredient);
+        Host.Wait(5f);
+        Assert.True(Vector3.Distance(salmon.cTransform.position, Kitchen.fridgeSpots[1]) < 0.1f);
+        NoErrors();
+    }
 }
