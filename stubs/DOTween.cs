@@ -37,7 +37,7 @@ namespace DG.Tweening
         public bool IsActive() => !killed;
         public bool IsComplete() => completed;
 
-        public void Kill(bool complete = false)
+        internal void KillTween(bool complete)
         {
             if (killed) return;
             if (complete && !completed && !TargetGone)
@@ -139,6 +139,12 @@ namespace DG.Tweening
                 }
             }
         }
+    }
+
+    // As in DOTween, Kill is an extension method: killing a null tween does nothing.
+    public static class TweenExtensions
+    {
+        public static void Kill(this Tween t, bool complete = false) { if (t != null) t.KillTween(complete); }
     }
 
     public static class TweenSettingsExtensions
