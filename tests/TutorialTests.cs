@@ -1,0 +1,85 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class TutorialTests : Play
+{
+    static TutorialManager Tuto => TutorialManager.Instance;
+    static readonly Vector3 blank = new Vector3(0f, 0f, 8f);   // a free spot of the counter: a tap there closes a panel
+
+    static void ClosePanel() { Tap(blank); Host.Wait(0.5f); }
+
+    static IngredientScript First(System.Func<IngredientScript, bool> which) => GameManager.Instance.ingredients.First(which);
+
+    // Cut on the cutting plate, then cooked on the hot plate with its button held by a second finger.
+    static void CutAndCook(IngredientScript ingredient)
+    {
+        Drag(ingredient.cTransform.position, Kitchen.cuttingPlate);
+        Hold(Kitchen.cuttingPlateButton, 0.3f);
+        Host.Wait(1.5f);
+        IngredientScript cut = First(i => i.cut && !i.cooked);
+        Host.Down(1, Host.OnScreen(Kitchen.hotPlateButton));
+        Drag(cut.cTransform.position, Kitchen.hotPlate);
+        Host.Wait(2f);
+        Host.Up(1);
+    }
+
+    [Fact]
+    public void BaseTutorialLeadsToTheForcedSkewer()
+    {
+        StartLevel("Tutorial1");
+        Assert.Equal(0, Tuto.baseStepIndex);
+        Assert.True(Tuto.baseTutorialPanels[0].activeSelf);
+
+        ClosePanel();
+        Tuto.ContinueAfterChickenIntroduction();
+        Host.Wait(1f);
+        Assert.Equal(1, Tuto.baseStepIndex);
+        Assert.True(Tuto.tutorialTrigger1.activeSelf);
+
+        ClosePanel();
+        Drag(GameManager.Instance.ingredients[0].cTransform.position, Kitchen.tutorialTrigger);
+        Host.Wait(0.5f);
+        Assert.True(Tuto.triggerEntered);
+        Assert.Equal(2, Tuto.baseStepIndex);
+        Assert.False(Tuto.tutorialTrigger1.activeSelf);
+
+        ClosePanel();
+        Drag(GameManager.Instance.ingredients[0].cTransform.position, Kitchen.cuttingPlate);
+        Hold(Kitchen.cuttingPlateButton, 0.3f);
+        Host.Wait(1.5f);
+        Assert.Equal(3, Tuto.baseStepIndex);          // cut
+
+        ClosePanel();
+        Drag(GameManager.Instance.ingredients[0].cTransform.position, Kitchen.hotPlate);
+        Host.Wait(0.3f);
+        Assert.Equal(4, Tuto.baseStepIndex);          // on the hot plate (TutorialOverlapChecker), not yet on
+
+        ClosePanel();
+        Host.Down(1, Host.OnScreen(Kitchen.hotPlateButton));
+        Host.Wait(0.3f);
+        Assert.Equal(5, Tuto.baseStepIndex);          // the hot plate is on
+        ClosePanel();
+        Drag(GameManager.Instance.ingredients[0].cTransform.position, Kitchen.hotPlate);
+        Host.Wait(2f);
+        Host.Up(1);
+        Assert.True(GameManager.Instance.ingredients[0].cooked);
+        Assert.Equal(6, Tuto.baseStepIndex);
+
+        // Congratulations, then two chickens dropped, then the timer shown.
+        for (int i = 0; i < 4; i++) { ClosePanel(); Host.Wait(1f); }
+        Assert.Equal(10, Tuto.baseStepIndex);
+        Assert.Equal(3, GameManager.Instance.ingredients.Count);
+        Assert.True(SkewerUIManager.Instance.counting);
+
+        ClosePanel();
+        foreach (IngredientScript chicken in GameManager.Instance.ingredients.Where(i => !i.cut).ToList()) CutAndCook(chicken);
+        Assert.True(Tuto.canSkew);
+        Assert.Equal(11, Tuto.baseStepIndex);
+        Host.Wait(5f);
+        Assert.Equal(SkewerState.Scoring, SkewerManager.Instance.state);
+        Assert.Equal(180f, SkewerManager.Instance.skewerPivot.localEulerAngles.y, 1);
+        Assert.True(Tuto.helpSlots.activeSelf);       // only the forced-angle skew shows them
+        NoErrors();
+    }
+}
