@@ -82,4 +82,46 @@ public class TutorialTests : Play
         Assert.True(Tuto.helpSlots.activeSelf);       // only the forced-angle skew shows them
         NoErrors();
     }
+
+    [Fact]
+    public void TimerTutorialForcesConstraintsAndSkipsForABonus()
+    {
+        StartLevel("Tutorial2");
+        Assert.Equal(0, Tuto.timerStepIndex);
+        Assert.Empty(SkewerConstraintManager.Instance.constraintTypes);   // forced: none on the first skewer
+        Assert.False(SkewerUIManager.Instance.counting);
+        Assert.False(SkipButton.Instance.usable);
+
+        ClosePanel();
+        Tuto.PresentConstraintAfterArtichoke();
+        Host.Wait(1f);
+        Assert.Equal(1, Tuto.timerStepIndex);
+        Assert.True(SkewerUIManager.Instance.counting);
+
+        // The first skewer comes at the countdown's end; a tap after its scoring brings the second.
+        ClosePanel();
+        Host.Wait(Content.levels[1].levelTime + 8f);
+        Assert.True(ScoreManager.Instance.waitingToStop);
+        Tap(blank);
+        Host.Wait(1.5f);
+        Assert.Equal(1, SkewerUIManager.Instance.currentSkewer);
+        Assert.Equal(new[] { Content.ingredients["Beef"].type }, SkewerConstraintManager.Instance.constraintTypes);
+        Assert.Equal(2, Tuto.timerStepIndex);
+        Assert.True(SkipButton.Instance.usable);
+
+        // Skipped at once: the time left is the bonus; the skewer holds the forbidden beef and is void.
+        Quiet();
+        IngredientScript beef = Spawn("Beef", new Vector3(0f, 0.6f, 0f));
+        Host.Wait(0.1f);
+        float left = SkewerUIManager.Instance.timeLeft;
+        SkipButton.Instance.Press();
+        Assert.Equal(Mathf.RoundToInt(left), SkewerUIManager.Instance.currentBonusAmount);
+        Assert.True(SkewerUIManager.Instance.currentBonusAmount > 30);
+        Assert.Equal(SkewerState.Skewering, SkewerManager.Instance.state);
+        Host.Wait(6f);
+        Assert.Contains(beef, SkewerManager.Instance.skeweredIngredients);
+        Assert.True(ScoreManager.Instance.invalidSkewer.activeSelf);
+        Assert.Equal(0, ScoreManager.Instance.skewerScore);
+        NoErrors();
+    }
 }
