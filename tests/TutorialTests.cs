@@ -124,4 +124,36 @@ public class TutorialTests : Play
         Assert.Equal(0, ScoreManager.Instance.skewerScore);
         NoErrors();
     }
+
+    [Fact]
+    public void RecipeTutorialPresentsTheDailyRecipeThenTheFridge()
+    {
+        StartLevel("Tutorial3");
+        Transform fridge = Tuto.fridge.transform;
+        Assert.Equal(0, Tuto.recipeStepIndex);
+        Assert.Equal(Tuto.fridgeHiddenPos, fridge.position.x);
+        Assert.True(SkipButton.Instance.usable);
+
+        ClosePanel();
+        Tuto.PresentRecipeAfterFig();
+        Host.Wait(1f);
+        Assert.Equal(1, Tuto.recipeStepIndex);
+
+        // Opening the daily recipe goes on to the next step.
+        ClosePanel();
+        DailyRecipePanel.Instance.Toggle();
+        Host.Wait(1f);
+        Assert.Equal(2, Tuto.recipeStepIndex);
+
+        // After the next skewer, the fridge comes in.
+        ClosePanel();
+        SkipButton.Instance.Press();
+        Host.Wait(6f);
+        Assert.True(ScoreManager.Instance.waitingToStop);
+        Tap(blank);
+        Host.Wait(2f);
+        Assert.Equal(3, Tuto.recipeStepIndex);
+        Assert.Equal(Tuto.fridgeShownPos, fridge.position.x, 2);
+        NoErrors();
+    }
 }
