@@ -156,4 +156,41 @@ public class TutorialTests : Play
         Assert.Equal(Tuto.fridgeShownPos, fridge.position.x, 2);
         NoErrors();
     }
+
+    [Fact]
+    public void DailyRecipeIsShownTogglesAndIsAccomplishedByASkewer()
+    {
+        StartLevel("Kitchen1");
+        DailyRecipePanel panel = DailyRecipePanel.Instance;
+        RectTransform rt = panel.GetComponent<RectTransform>();
+
+        // The day's recipe, from the save the menu wrote: the first one, two chickens.
+        Assert.Same(Content.firstDailyRecipe, panel.currentRecipe);
+        Assert.Equal("Chicken Duo", panel.nameText.text);
+        IngredientIconUI icon = Assert.Single(DailyRecipeSkewer.Instance.icons);
+        Assert.Same(Content.ingredients["Chicken"].type.recipeIcon, icon.image.sprite);
+        Assert.Equal("x2", icon.amountText.text);
+        Assert.Equal(panel.closedPosition, rt.anchoredPosition);
+
+        panel.Toggle();
+        Host.Wait(0.6f);
+        Assert.Equal(panel.openPosition, rt.anchoredPosition);
+        panel.Toggle();
+        Host.Wait(0.6f);
+        Assert.Equal(panel.closedPosition, rt.anchoredPosition);
+
+        // A skewer through two cooked and cut chickens.
+        Quiet();
+        IngredientScript[] chickens = { Spawn("Chicken", new Vector3(0f, 0.6f, 2f), true, true), Spawn("Chicken", new Vector3(0f, 0.6f, -2f), true, true) };
+        Host.Wait(0.1f);
+        SkipButton.Instance.Press();
+        Host.Wait(6f);
+        Assert.Equal(chickens.Length, SkewerManager.Instance.skeweredIngredients.Count);
+        Assert.Equal("Chicken Duo : +60", ScoreManager.Instance.recipeScoreText.text);
+        Assert.Equal(Content.settings.streakScores[0] + Content.settings.streakScores[1] + Content.firstDailyRecipe.value, ScoreManager.Instance.skewerScore);
+        Assert.True(panel.dailyRecipeAccomplished);
+        Assert.True(panel.firstDailyRecipeAccomplished);
+        Assert.True(panel.accomplishedOverlay.activeSelf);
+        NoErrors();
+    }
 }
