@@ -193,4 +193,21 @@ public class TutorialTests : Play
         Assert.True(panel.accomplishedOverlay.activeSelf);
         NoErrors();
     }
+
+    // The rule the recipes rest on: each of a recipe's types at least its amount, in any order; the best one kept.
+    [Fact]
+    public void RecipeNeedsEachTypeAtLeastItsAmount()
+    {
+        StartLevel("Kitchen1");
+        GameRecipeManager recipes = GameRecipeManager.Instance;
+        IngredientType[] T(params string[] names) => System.Array.ConvertAll(names, n => Content.ingredients[n].type);
+
+        Assert.False(recipes.CheckRecipe(T("Chicken").ToList()));
+        Assert.True(recipes.CheckRecipe(T("Chicken", "Tomato", "Chicken").ToList()));
+        Assert.False(recipes.CheckRecipe(T("Beef", "Artichoke", "Fig").ToList()));     // Royal wants two beefs
+        Assert.True(recipes.CheckRecipe(T("Carrot", "Beef", "Tomato", "Salmon").ToList()));
+        recipes.ScoreRecipe();
+        Assert.Equal("Surf and Turf : +120", ScoreManager.Instance.recipeScoreText.text);   // over Garden's 80
+        NoErrors();
+    }
 }
