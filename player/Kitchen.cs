@@ -147,6 +147,8 @@ public static class Kitchen
         end.buttonsDelay = 0.2f;
         end.starLightingDelay = 0.2f;
         Kit.Fill(end);
+        end.backToMenuButton.AddComponent<BackToMenuButton>();
+        end.retryButton.AddComponent<LevelManager>();
 
         SkewerDisplayManager displays = Kit.Make<SkewerDisplayManager>("SkewerDisplayManager", null, Vector3.zero);
         for (int i = 0; i < 6; i++) displays.displays.Add(Kit.Make("Display" + i, null, new Vector3(0, 0.6f, -30f - 5f * i)).transform);

@@ -1,0 +1,100 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class GameEndTests : Play
+{
+    // Every skewer of the level, each skipped at once, scored, and tapped through.
+    void PlayAllSkewers()
+    {
+        Quiet();
+        for (int s = 0; s < SpawnManager.Instance.levelData.skewerAmount; s++)
+        {
+            SpawnManager.Instance.canSpawn = false;
+            string name = new[] { "Chicken", "Salmon", "Fig" }.First(n => !SkewerConstraintManager.Instance.constraintTypes.Contains(Content.ingredients[n].type));
+            foreach (float z in new[] { -5f, 0f, 5f }) Spawn(name, new Vector3(0, 0.5f, z), true, true).Stun(60f, false, false);
+            Host.Wait(0.5f);
+            SkipButton.Instance.Press();
+            Host.Wait(12f);
+            Tap(Vector3.zero);
+            Host.Wait(2f);
+        }
+    }
+
+    [Fact]
+    public void EndShowsEachSkewerTheBonusStarsAndButtons()
+    {
+        StartLevel("Kitchen1");
+        PlayAllSkewers();
+        Host.Wait(30f);
+        GameEndManager end = GameEndManager.Instance;
+        Assert.True(end.gameEnding);
+        Assert.False(SpawnManager.Instance.enabled);
+        Assert.Equal(3, end.skewers.Count);
+        Assert.Equal(3, SkewerDisplayManager.Instance.displayedSkewers);
+        int bonus = SkewerUIManager.Instance.currentBonusAmount;
+        Assert.True(bonus > 0);
+        Assert.Equal(end.skewers.Sum(s => s.score) + bonus, end.score);
+        Assert.Equal(end.score, end.shownScore);
+        Assert.Equal("SKIPPED TIME BONUS : +" + bonus, end.endMultiplierText.text);
+        int stars = end.score >= 300 ? 3 : end.score >= 150 ? 2 : end.score >= 50 ? 1 : 0;
+        Assert.Equal(stars, end.levelCompletions[3]);
+        Assert.Equal(end.unlockedStarColor, end.starOne.color);
+        Assert.True(end.newBest.activeSelf);
+        Assert.True(end.backToMenuButton.activeSelf && end.retryButton.activeSelf && end.nextButton.activeSelf);
+        NoErrors();
+    }
+
+    [Fact]
+    public void PauseMuteRestartNextLevelAndMenu()
+    {
+        StartLevel("Kitchen1");
+        GameManager.Instance.PauseGame();
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(GameManager.Instance.pauseMenu.activeSelf);
+        Vector3 skewerTime = new Vector3(SkewerUIManager.Instance.timeLeft, 0, 0);
+        Host.Wait(1f);
+        Assert.Equal(skewerTime.x, SkewerUIManager.Instance.timeLeft);
+        GameManager.Instance.PauseGame();
+        Assert.Equal(1f, Time.timeScale);
+
+        GameManager.Instance.Mute();
+        Assert.All(FindAll<AudioSource>(), a => Assert.True(a.mute));
+
+        string save = Path.Combine(data, "data.json");
+        bool SavedMuted() => File.ReadAllText(save).Contains("\"muted\": true");
+        GameManager.Instance.RestartLevelNoSave();
+        Host.Wait(1f);
+        Assert.Equal("Kitchen1", SceneManager.GetActiveScene().name);
+        Assert.False(SavedMuted());
+        Assert.False(GameManager.Instance.muted);
+
+        GameEndManager.Instance.retryButton.GetComponent<LevelManager>().RestartCurrentLevel();
+        Host.Wait(0.5f);
+        Assert.Equal("Kitchen1", SceneManager.GetActiveScene().name);
+        Assert.Equal(0, SkewerUIManager.Instance.currentSkewer);
+        GameManager.Instance.Mute();
+        GameManager.Instance.NextLevel();
+        Host.Wait(1f);
+        Assert.Equal("Kitchen2", SceneManager.GetActiveScene().name);
+        Assert.True(SavedMuted());
+        Assert.True(GameManager.Instance.muted);
+
+        GameManager.Instance.Mute();
+        GameManager.Instance.ReturnToMenu();
+        Host.Wait(1f);
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.True(SavedMuted());
+
+        MenuManager.Instance.LoadLevel("Kitchen3");
+        Host.Wait(1.5f);
+        GameManager.Instance.Mute();
+        GameEndManager.Instance.backToMenuButton.GetComponent<BackToMenuButton>().Activate();
+        Host.Wait(1f);
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.False(SavedMuted());
+        NoErrors();
+    }
+}
