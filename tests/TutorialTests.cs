@@ -210,4 +210,31 @@ public class TutorialTests : Play
         Assert.Equal("Surf and Turf : +120", ScoreManager.Instance.recipeScoreText.text);   // over Garden's 80
         NoErrors();
     }
+
+    [Fact]
+    public void CrushedAndBurntChickensAreDisclaimedAndReplaced()
+    {
+        StartLevel("Tutorial1");
+        ClosePanel();
+        IngredientScript cut = Spawn("Chicken", new Vector3(3, 0.5f, 0), cut: true);
+        Host.Wait(0.2f);
+        int count = GameManager.Instance.ingredients.Count;
+        Assert.True(cut.OnCut());
+        Host.Wait(0.5f);
+        Assert.True(Tuto.crushedPanel.activeSelf);
+        Assert.Equal(count, GameManager.Instance.ingredients.Count);
+        Assert.Contains(GameManager.Instance.ingredients, i => i.cut && i.ingredient.name == "Chicken");
+
+        ClosePanel();
+        IngredientScript cooked = Spawn("Chicken", new Vector3(-3, 0.5f, 0), cooked: true);
+        Host.Wait(0.2f);
+        Assert.True(cooked.OnCookImmediate() == false);
+        Host.Wait(0.5f);
+        Assert.True(cooked == null);
+        Assert.True(Tuto.burntPanel.activeSelf);
+        Assert.Contains(GameManager.Instance.ingredients, i => i.cooked && !i.cut && i.ingredient.name == "Chicken");
+        Host.Wait(3f);
+        Assert.False(Tuto.burntPanel.activeSelf);
+        NoErrors();
+    }
 }
