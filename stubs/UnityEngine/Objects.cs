@@ -382,7 +382,7 @@ namespace UnityEngine
 
         static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsInitOnly || f.IsNotSerialized || f.IsDefined(typeof(NonSerializedAttribute))) return false;
+            if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) return false;
             if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) return false;
             return IsSerializableType(f.FieldType);
         }
