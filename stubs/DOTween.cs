@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 namespace DG.Tweening
 {
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InExpo, OutExpo, InOutExpo, InBack, OutBack, InOutBack }
+    public enum Ease { Unset, Linear, OutSine, OutQuad, InExpo, OutExpo, InOutExpo, InBack, OutBack }
     public enum UpdateType { Normal, Late, Fixed, Manual }
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
     public delegate void TweenCallback();
@@ -34,8 +34,6 @@ namespace DG.Tweening
 
         internal bool TargetGone => hasTarget && target == null;
 
-        public bool IsActive() => !killed;
-        public bool IsComplete() => completed;
 
         internal void KillTween(bool complete)
         {
@@ -155,7 +153,6 @@ namespace DG.Tweening
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
         public static T SetUpdate<T>(this T t, UpdateType updateType) where T : Tween { t.updateType = updateType; return t; }
         public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate) where T : Tween { t.updateType = updateType; t.independent = isIndependentUpdate; return t; }
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.independent = isIndependentUpdate; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
     }
 
@@ -172,7 +169,6 @@ namespace DG.Tweening
         public static Sequence Sequence() => new Sequence();
         public static void SetTweensCapacity(int tweenersCapacity, int sequencesCapacity) { }
         public static void KillAll() => active.Clear();
-        public static int TotalActiveTweens() => active.Count(t => !t.killed);
 
         public static void ManualUpdate(float deltaTime, float unscaledDeltaTime) => Update(UpdateType.Manual, deltaTime, unscaledDeltaTime);
 
@@ -201,14 +197,7 @@ namespace DG.Tweening
             switch (ease)
             {
                 case Ease.Linear: return t;
-                case Ease.InSine: return 1f - Mathf.Cos(t * pi / 2f);
                 case Ease.OutSine: return Mathf.Sin(t * pi / 2f);
-                case Ease.InOutSine: return -(Mathf.Cos(pi * t) - 1f) / 2f;
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - Mathf.Pow(-2f * t + 2f, 2f) / 2f;
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: return 1f - Mathf.Pow(1f - t, 3f);
-                case Ease.InOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - Mathf.Pow(-2f * t + 2f, 3f) / 2f;
                 case Ease.InExpo: return t <= 0f ? 0f : Mathf.Pow(2f, 10f * t - 10f);
                 case Ease.OutExpo: return t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
                 case Ease.InOutExpo:
@@ -216,11 +205,6 @@ namespace DG.Tweening
                     return t < 0.5f ? Mathf.Pow(2f, 20f * t - 10f) / 2f : (2f - Mathf.Pow(2f, -20f * t + 10f)) / 2f;
                 case Ease.InBack: return (s + 1f) * t * t * t - s * t * t;
                 case Ease.OutBack: { float u = t - 1f; return 1f + (s + 1f) * u * u * u + s * u * u; }
-                case Ease.InOutBack:
-                    {
-                        float c = s * 1.525f;
-                        return t < 0.5f ? Mathf.Pow(2f * t, 2f) * ((c + 1f) * 2f * t - c) / 2f : (Mathf.Pow(2f * t - 2f, 2f) * ((c + 1f) * (t * 2f - 2f) + c) + 2f) / 2f;
-                    }
                 default: return 1f - (1f - t) * (1f - t);
             }
         }

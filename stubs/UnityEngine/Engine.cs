@@ -16,7 +16,6 @@ namespace UnityEngine
         internal static readonly List<GameObject> gameObjects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
-        internal static readonly List<(Object obj, float at)> delayedDestroys = new List<(Object, float)>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static int suspendAwake;
         internal static int assetMode;
@@ -55,7 +54,6 @@ namespace UnityEngine
             foreach (GameObject go in gameObjects.ToArray())
                 if (!go.IsAsset) DestroyNow(go);
             destroyQueue.Clear();
-            delayedDestroys.Clear();
             coroutines.Clear();
             scenes.Clear();
             pendingLoad = null;
@@ -84,8 +82,6 @@ namespace UnityEngine
                 LoadScene(op.sceneIndex);
                 op.isDone = true;
             }
-            foreach ((Object obj, float at) d in delayedDestroys.ToArray())
-                if (Time.time >= d.at) { delayedDestroys.Remove(d); Object.Destroy(d.obj); }
 
             StartPhase();
             fixedAccumulator += Time.deltaTime;
@@ -288,7 +284,6 @@ namespace UnityEngine
                 case WaitForSecondsRealtime r: return Time.realtimeSinceStartup >= co.yieldRealtime + r.waitTime;
                 case Coroutine other: return other.done || other.stopped;
                 case AsyncOperation op: return op.isDone;
-                case CustomYieldInstruction c: return !c.keepWaiting;
                 default: return Time.frameCount > co.yieldFrame;
             }
         }
@@ -305,7 +300,7 @@ namespace UnityEngine
                 if (co.stopped) return;
                 if (!more) { co.stack.Pop(); continue; }
                 object y = top.Current;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
+                if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 co.waitFor = y;
                 co.yieldFrame = Time.frameCount;
                 co.yieldInEnd = inEndOfFrame;
@@ -318,20 +313,11 @@ namespace UnityEngine
 
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
     }
 
     public class WaitForSecondsRealtime : YieldInstruction
@@ -369,7 +355,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float fixedTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
@@ -385,12 +370,12 @@ namespace UnityEngine
             time += deltaTime;
         }
 
-        internal static void BeginFixed() { frameDeltaTime = deltaTime; deltaTime = fixedDeltaTime; fixedTime += fixedDeltaTime; }
+        internal static void BeginFixed() { frameDeltaTime = deltaTime; deltaTime = fixedDeltaTime; }
         internal static void EndFixed() { deltaTime = frameDeltaTime; }
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledDeltaTime = unscaledTime = realtimeSinceStartup = fixedTime = 0f;
+            time = deltaTime = unscaledDeltaTime = unscaledTime = realtimeSinceStartup = 0f;
             frameCount = 0;
             timeScale = 1f;
         }
@@ -404,7 +389,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public enum KeyCode
@@ -424,12 +408,11 @@ namespace UnityEngine
         public static int touchCount => current.Count;
         public static Vector3 mousePosition { get; private set; }
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static Touch GetTouch(int index) => current[index];
 
         public static void TouchDown(int fingerId, Vector2 position)
         {
             current.RemoveAll(t => t.fingerId == fingerId);
-            current.Add(new Touch { fingerId = fingerId, position = position, phase = TouchPhase.Began, tapCount = 1 });
+            current.Add(new Touch { fingerId = fingerId, position = position, phase = TouchPhase.Began });
             if (fingerId == 0) mousePosition = position;
         }
 
@@ -477,7 +460,6 @@ namespace UnityEngine
     {
         public static string persistentDataPath { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "SkewIt");
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying => true;
     }
 
     public static class Screen

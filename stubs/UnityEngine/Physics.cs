@@ -13,8 +13,6 @@ namespace UnityEngine
     public class PhysicMaterial : Object
     {
         public float dynamicFriction = 0.6f;
-        public float staticFriction = 0.6f;
-        public float bounciness;
     }
 
     public struct RaycastHit
@@ -163,10 +161,7 @@ namespace UnityEngine
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         public void MovePosition(Vector3 p) => transform.position = p;
-        public void MoveRotation(Quaternion q) => transform.rotation = q;
         public void WakeUp() => sleeping = false;
-        public void Sleep() => sleeping = true;
-        public bool IsSleeping() => sleeping;
 
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
         public void AddForce(Vector3 force, ForceMode mode)
@@ -193,7 +188,6 @@ namespace UnityEngine
         public static bool queriesHitTriggers = true;
         public const int DefaultRaycastLayers = ~4;
         public const int AllLayers = -1;
-        public const int IgnoreRaycastLayer = 4;
         const float Skin = 0.05f;
 
         internal static void Reset()

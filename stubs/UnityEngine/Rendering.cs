@@ -63,7 +63,7 @@ namespace UnityEngine
         }
     }
 
-    public class Texture : Object { public int width = 64; public int height = 64; }
+    public class Texture : Object { }
     public class Texture2D : Texture { }
     public class RenderTexture : Texture { public void DiscardContents() { } }
 
@@ -73,11 +73,6 @@ namespace UnityEngine
     }
 
     public class Mesh : Object { }
-
-    public class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
-    }
 
     public class Material : Object
     {
@@ -95,14 +90,11 @@ namespace UnityEngine
             floats = new Dictionary<string, float>(source.floats);
             textures = new Dictionary<string, Texture>(source.textures);
         }
-        public Material(Shader shader) { }
 
         public void SetFloat(string property, float value) => floats[property] = value;
         public float GetFloat(string property) => floats.TryGetValue(property, out float v) ? v : 0f;
         public void SetTexture(string property, Texture value) => textures[property] = value;
         public Texture GetTexture(string property) => textures.TryGetValue(property, out Texture t) ? t : null;
-        public void SetColor(string property, Color value) { if (property == "_Color") color = value; }
-        public bool HasProperty(string property) => true;
     }
 
     public class Renderer : Component
@@ -181,7 +173,6 @@ namespace UnityEngine
         public static Color color = Color.white;
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 
     public class ParticleSystem : Component
@@ -201,7 +192,6 @@ namespace UnityEngine
         public void Play(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.playing = true; }
         public void Stop() => Stop(true);
         public void Stop(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.playing = false; }
-        public void Clear() { }
 
         public void Simulate(float t, bool withChildren, bool restart)
         {
