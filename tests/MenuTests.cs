@@ -134,6 +134,8 @@ public class MenuTests : Play
 
         Host.Key(KeyCode.W);
         Assert.Equal(100, menu.worldFragments);
+        Host.Wait(2.5f);
+        Assert.Equal("100", menu.worldFragmentText.text);
         Tap(second.transform.position);
         Host.Wait(0.5f);
         Assert.Equal(1, menu.worldPossession[1]);
