@@ -32,7 +32,6 @@ namespace UnityEngine
         public static Action<string> log = Console.WriteLine;
 
         public static void AddScene(string name, Action build) => scenes.Add((name, build));
-        public static int SceneCount => scenes.Count;
         internal static int SceneIndex(string name) => scenes.FindIndex(s => s.name == name);
         internal static Scene ActiveScene => activeScene;
 
@@ -345,7 +344,6 @@ namespace UnityEngine
         internal int sceneIndex;
         public bool allowSceneActivation = true;
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : (allowSceneActivation ? 0.9f : 0.9f);
     }
 
     public static class Time

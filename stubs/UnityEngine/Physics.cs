@@ -307,13 +307,12 @@ namespace UnityEngine
             Bounds b = own.bounds;
             float bottomBefore = b.min.y - rb.velocity.y * dt;
             float support = float.NegativeInfinity;
-            PhysicMaterial surface = null;
             foreach (Collider s in statics)
             {
                 Bounds sb = s.bounds;
                 if (b.center.x < sb.min.x || b.center.x > sb.max.x || b.center.z < sb.min.z || b.center.z > sb.max.z) continue;
                 float top = s is SphereCollider ss ? ss.WorldCenter.y + ss.WorldRadius : sb.max.y;
-                if (top <= bottomBefore + Skin && top > support) { support = top; surface = s.sharedMaterial; }
+                if (top <= bottomBefore + Skin && top > support) support = top;
             }
             if (b.min.y < support)
             {
