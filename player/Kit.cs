@@ -2,10 +2,11 @@ using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using TMPro;
 
-// Small helpers the scene builders share: objects placed in the world or on the UI, and blank placeholders
+// Small helpers the scene builders share: objects placed in the world or on the UI, UI buttons, and blank placeholders
 // for every reference field that only holds art or a display.
 public static class Kit
 {
@@ -32,6 +33,13 @@ public static class Kit
     }
 
     public static T UI<T>(string name, Transform parent) where T : Component => UI(name, parent).AddComponent<T>();
+
+    // A UI button on the object: a click calls each handler in turn, as a scene's OnClick list does.
+    public static void Click(GameObject go, params UnityAction[] onClick)
+    {
+        Button button = go.AddComponent<Button>();
+        foreach (UnityAction call in onClick) button.onClick.AddListener(call);
+    }
 
     public static BoxCollider Box(GameObject go, Vector3 size, bool trigger = false)
     {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using TMPro;
 using PathCreation.Examples;
@@ -52,6 +53,11 @@ public static class Kitchen
         game.gameMusic.baseVolume = 0.5f;
         game.pauseMenu = Kit.UI("PauseMenu", canvas);
         game.pauseMenu.SetActive(false);
+        Kit.Click(Kit.UI("Pause", canvas), game.PauseGame);
+        Kit.Click(Kit.UI("Resume", game.pauseMenu.transform), game.PauseGame);
+        Kit.Click(Kit.UI("Mute", game.pauseMenu.transform), game.Mute);
+        Kit.Click(Kit.UI("Restart", game.pauseMenu.transform), game.RestartLevelNoSave);
+        Kit.Click(Kit.UI("Menu", game.pauseMenu.transform), game.ReturnToMenu);
 
         // Buttons first: a held button is let go in its Update, then pressed again by the finger.
         Dictionary<string, ButtonScript> buttons = new Dictionary<string, ButtonScript>();
@@ -147,8 +153,11 @@ public static class Kitchen
         end.buttonsDelay = 0.2f;
         end.starLightingDelay = 0.2f;
         Kit.Fill(end);
-        end.backToMenuButton.AddComponent<BackToMenuButton>();
-        end.retryButton.AddComponent<LevelManager>();
+        // The end buttons are on the end screen, shown with it.
+        foreach (GameObject b in new[] { end.backToMenuButton, end.retryButton, end.nextButton }) b.transform.SetParent(end.gameEndRt, false);
+        Kit.Click(end.backToMenuButton, end.backToMenuButton.AddComponent<BackToMenuButton>().Activate);
+        Kit.Click(end.retryButton, game.RestartLevelSave);
+        Kit.Click(end.nextButton, game.NextLevel);
 
         SkewerDisplayManager displays = Kit.Make<SkewerDisplayManager>("SkewerDisplayManager", null, Vector3.zero);
         for (int i = 0; i < 6; i++) displays.displays.Add(Kit.Make("Display" + i, null, new Vector3(0, 0.6f, -30f - 5f * i)).transform);
@@ -156,7 +165,8 @@ public static class Kitchen
 
         SkewerUIManager skewerUI = Kit.Make<SkewerUIManager>("SkewerUIManager", null, Vector3.zero);
         Kit.Fill(Kit.UI<SkewerCounter>("SkewerCounter", canvas));
-        Kit.UI<SkipButton>("SkipButton", canvas);
+        SkipButton skip = Kit.UI<SkipButton>("SkipButton", canvas);
+        Kit.Click(skip.gameObject, skip.Press);
         SkewerConstraintManager constraints = Kit.UI<SkewerConstraintManager>("SkewerConstraintManager", canvas);
         GameObject constraint = Kit.UI("Constraint", constraints.transform);
         constraints.constraints.Add(constraint);
@@ -171,7 +181,11 @@ public static class Kitchen
         recipes.recipeScoringTime = 1f;
         Kit.Make<IngredientIntroductionManager>("IngredientIntroductionManager", null, Vector3.zero);
         Scenes.Opening(canvas);
-        if (plan.dailyPanel) Scenes.DailyPanel(canvas);
+        if (plan.dailyPanel)
+        {
+            DailyRecipePanel daily = Scenes.DailyPanel(canvas);
+            Kit.Click(Kit.UI("DailyRecipeToggle", daily.transform), daily.Toggle);
+        }
 
         if (plan.hotPlate) HotPlate(buttons["hotPlate"]);
         if (plan.cuttingPlate) CuttingPlate(buttons["cuttingPlate"]);
@@ -373,5 +387,10 @@ public static class Kitchen
             tutorial.fridgeShownPos = fridge.transform.position.x;
         }
         Kit.Fill(tutorial);
+
+        // The new ingredient's introduction; its Continue goes on with the tutorial.
+        UnityAction[] continuations = { tutorial.ContinueAfterChickenIntroduction, tutorial.PresentConstraintAfterArtichoke, tutorial.PresentRecipeAfterFig };
+        GameObject introduction = Kit.UI(new[] { "Chicken", "Artichoke", "Fig" }[kind - 1] + "Introduction", canvas);
+        Kit.Click(Kit.UI("Continue", introduction.transform), continuations[kind - 1], () => introduction.SetActive(false));
     }
 }

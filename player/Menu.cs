@@ -120,6 +120,7 @@ public static class Menu
         MenuMuteButton mute = Kit.UI<MenuMuteButton>("MenuMuteButton", canvas);
         mute.gameObject.AddComponent<Image>();
         Kit.Fill(mute);
+        Kit.Click(mute.gameObject, menu.Mute);
         Scenes.Opening(canvas);
     }
 

@@ -13,7 +13,7 @@ public static class Program
             if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
             else scene = args[i];
         }
-        Host.Boot(data);
+        Host.Boot(data, Environment.TickCount);   // Unity's Random is seeded from the clock
         Host.Load(scene);
         string line;
         while ((line = Console.ReadLine()) != null)

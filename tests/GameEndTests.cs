@@ -16,7 +16,7 @@ public class GameEndTests : Play
             string name = new[] { "Chicken", "Salmon", "Fig" }.First(n => !SkewerConstraintManager.Instance.constraintTypes.Contains(Content.ingredients[n].type));
             foreach (float z in new[] { -5f, 0f, 5f }) Spawn(name, new Vector3(0, 0.5f, z), true, true).Stun(60f, false, false);
             Host.Wait(0.5f);
-            SkipButton.Instance.Press();
+            Press("SkipButton");
             Host.Wait(12f);
             Tap(Vector3.zero);
             Host.Wait(2f);
@@ -51,48 +51,54 @@ public class GameEndTests : Play
     public void PauseMuteRestartNextLevelAndMenu()
     {
         StartLevel("Kitchen1");
-        GameManager.Instance.PauseGame();
+        Press("Pause");
         Assert.Equal(0f, Time.timeScale);
         Assert.True(GameManager.Instance.pauseMenu.activeSelf);
         Vector3 skewerTime = new Vector3(SkewerUIManager.Instance.timeLeft, 0, 0);
         Host.Wait(1f);
         Assert.Equal(skewerTime.x, SkewerUIManager.Instance.timeLeft);
-        GameManager.Instance.PauseGame();
+        Press("Resume");
         Assert.Equal(1f, Time.timeScale);
 
-        GameManager.Instance.Mute();
+        Press("Pause");
+        Press("Mute");
         Assert.All(FindAll<AudioSource>(), a => Assert.True(a.mute));
 
         string save = Path.Combine(data, "data.json");
         bool SavedMuted() => File.ReadAllText(save).Contains("\"muted\": true");
-        GameManager.Instance.RestartLevelNoSave();
+        Press("Restart");
         Host.Wait(1f);
         Assert.Equal("Kitchen1", SceneManager.GetActiveScene().name);
         Assert.False(SavedMuted());
         Assert.False(GameManager.Instance.muted);
 
-        GameEndManager.Instance.retryButton.GetComponent<LevelManager>().RestartCurrentLevel();
-        Host.Wait(0.5f);
+        // The end screen's buttons, once it shows them
+        void EndThenPress(string button) { GameEndManager.Instance.EndGame(); Host.Wait(10f); Press(button); Host.Wait(1f); }
+        Host.Wait(1f);
+        EndThenPress("retryButton");
         Assert.Equal("Kitchen1", SceneManager.GetActiveScene().name);
         Assert.Equal(0, SkewerUIManager.Instance.currentSkewer);
-        GameManager.Instance.Mute();
-        GameManager.Instance.NextLevel();
-        Host.Wait(1f);
+        Press("Pause");
+        Press("Mute");
+        Press("Resume");
+        EndThenPress("nextButton");
         Assert.Equal("Kitchen2", SceneManager.GetActiveScene().name);
         Assert.True(SavedMuted());
         Assert.True(GameManager.Instance.muted);
 
-        GameManager.Instance.Mute();
-        GameManager.Instance.ReturnToMenu();
+        Press("Pause");
+        Press("Mute");
+        Press("Menu");
         Host.Wait(1f);
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.True(SavedMuted());
 
         MenuManager.Instance.LoadLevel("Kitchen3");
         Host.Wait(1.5f);
-        GameManager.Instance.Mute();
-        GameEndManager.Instance.backToMenuButton.GetComponent<BackToMenuButton>().Activate();
-        Host.Wait(1f);
+        Press("Pause");
+        Press("Mute");
+        Press("Resume");
+        EndThenPress("backToMenuButton");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.False(SavedMuted());
         NoErrors();

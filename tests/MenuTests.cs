@@ -45,7 +45,7 @@ public class MenuTests : Play
         Assert.Equal(new[] { 1, 0 }, saved.worldPossesions);
         Assert.Equal(6, saved.levelCompletions.Length);
 
-        Host.Boot(data);
+        Host.Boot(data, 1);
         StartMenu();
         Assert.Equal(100, MenuManager.Instance.worldFragments);
         Assert.Equal(new[] { 1, 0 }, MenuManager.Instance.worldPossession);
@@ -177,7 +177,7 @@ public class MenuTests : Play
     {
         StartMenu();
         MenuMuteButton button = Find<MenuMuteButton>();
-        MenuManager.Instance.Mute();
+        Press("MenuMuteButton");
         Host.Wait(0.1f);
         AudioSource[] sources = FindAll<AudioSource>();
         Assert.NotEmpty(sources);

@@ -15,7 +15,7 @@ public abstract class Play : IDisposable
 
     protected Play()
     {
-        Host.Boot(data);
+        Host.Boot(data, 1);
         Engine.log = line => log.Add(line);
     }
 
@@ -70,6 +70,13 @@ public abstract class Play : IDisposable
     }
 
     protected static void Tap(Vector3 at) => Host.Tap(at);
+
+    // A UI button pressed as the player's input line does; it must be on screen.
+    protected void Press(string button)
+    {
+        Host.Command("press " + button);
+        Assert.DoesNotContain(button + " is not on screen", log);
+    }
 
     protected void NoErrors() => Assert.DoesNotContain(log, l => l.StartsWith("Error"));
 }

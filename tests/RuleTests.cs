@@ -63,7 +63,7 @@ public class RuleTests : Play
         Spawn(plain, new Vector3(0, 0.5f, -1), cut: true, cooked: true).Stun(60f, false, false);
         Spawn(plain, new Vector3(0, 0.5f, -4), cut: false, cooked: false).Stun(60f, false, false);
         Host.Wait(0.5f);
-        SkipButton.Instance.Press();
+        Press("SkipButton");
         Host.Wait(14f);
         // A malus resets the streak; the next ingredient counts as its second step
         Assert.Equal(-Content.settings.uncutMalus - Content.settings.uncookedMalus + Content.settings.streakScores[1] + Content.settings.streakScores[2], ScoreManager.Instance.skewerScore);

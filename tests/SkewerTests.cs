@@ -24,7 +24,7 @@ public class SkewerTests : Play
         aside.Stun(60f, false, false);
         Host.Wait(1f);
         float timeLeft = SkewerUIManager.Instance.timeLeft;
-        SkipButton.Instance.Press();
+        Press("SkipButton");
         Assert.Equal(Mathf.RoundToInt(timeLeft), SkewerUIManager.Instance.currentBonusAmount);
         Assert.Equal(SkewerState.Skewering, SkewerManager.Instance.state);
         Assert.False(SpawnManager.Instance.canSpawn);
@@ -48,7 +48,7 @@ public class SkewerTests : Play
         string name = Unconstrained("Chicken", "Salmon");
         Column(name, true, true);
         Host.Wait(0.5f);
-        SkipButton.Instance.Press();
+        Press("SkipButton");
         Host.Wait(12f);
         int recipe = name == "Chicken" ? Content.firstDailyRecipe.value : 0;
         Assert.Equal(10 + 20 + 30 + recipe, ScoreManager.Instance.skewerScore);

@@ -32,7 +32,7 @@ public class TutorialTests : Play
         Assert.True(Tuto.baseTutorialPanels[0].activeSelf);
 
         ClosePanel();
-        Tuto.ContinueAfterChickenIntroduction();
+        Press("Continue");
         Host.Wait(1f);
         Assert.Equal(1, Tuto.baseStepIndex);
         Assert.True(Tuto.tutorialTrigger1.activeSelf);
@@ -93,7 +93,7 @@ public class TutorialTests : Play
         Assert.False(SkipButton.Instance.usable);
 
         ClosePanel();
-        Tuto.PresentConstraintAfterArtichoke();
+        Press("Continue");
         Host.Wait(1f);
         Assert.Equal(1, Tuto.timerStepIndex);
         Assert.True(SkewerUIManager.Instance.counting);
@@ -114,7 +114,7 @@ public class TutorialTests : Play
         IngredientScript beef = Spawn("Beef", new Vector3(0f, 0.6f, 0f));
         Host.Wait(0.1f);
         float left = SkewerUIManager.Instance.timeLeft;
-        SkipButton.Instance.Press();
+        Press("SkipButton");
         Assert.Equal(Mathf.RoundToInt(left), SkewerUIManager.Instance.currentBonusAmount);
         Assert.True(SkewerUIManager.Instance.currentBonusAmount > 30);
         Assert.Equal(SkewerState.Skewering, SkewerManager.Instance.state);
@@ -135,19 +135,19 @@ public class TutorialTests : Play
         Assert.True(SkipButton.Instance.usable);
 
         ClosePanel();
-        Tuto.PresentRecipeAfterFig();
+        Press("Continue");
         Host.Wait(1f);
         Assert.Equal(1, Tuto.recipeStepIndex);
 
         // Opening the daily recipe goes on to the next step.
         ClosePanel();
-        DailyRecipePanel.Instance.Toggle();
+        Press("DailyRecipeToggle");
         Host.Wait(1f);
         Assert.Equal(2, Tuto.recipeStepIndex);
 
         // After the next skewer, the fridge comes in.
         ClosePanel();
-        SkipButton.Instance.Press();
+        Press("SkipButton");
         Host.Wait(6f);
         Assert.True(ScoreManager.Instance.waitingToStop);
         Tap(blank);
@@ -172,10 +172,10 @@ public class TutorialTests : Play
         Assert.Equal("x2", icon.amountText.text);
         Assert.Equal(panel.closedPosition, rt.anchoredPosition);
 
-        panel.Toggle();
+        Press("DailyRecipeToggle");
         Host.Wait(0.6f);
         Assert.Equal(panel.openPosition, rt.anchoredPosition);
-        panel.Toggle();
+        Press("DailyRecipeToggle");
         Host.Wait(0.6f);
         Assert.Equal(panel.closedPosition, rt.anchoredPosition);
 
@@ -183,7 +183,7 @@ public class TutorialTests : Play
         Quiet();
         IngredientScript[] chickens = { Spawn("Chicken", new Vector3(0f, 0.6f, 2f), true, true), Spawn("Chicken", new Vector3(0f, 0.6f, -2f), true, true) };
         Host.Wait(0.1f);
-        SkipButton.Instance.Press();
+        Press("SkipButton");
         Host.Wait(6f);
         Assert.Equal(chickens.Length, SkewerManager.Instance.skeweredIngredients.Count);
         Assert.Equal("Chicken Duo : +60", ScoreManager.Instance.recipeScoreText.text);

@@ -1,9 +1,11 @@
-// Stand-ins for what Unity draws and plays (UnityEngine, UnityEngine.UI): a camera with Unity's screen <-> world
-// mappings, and placeholders that keep their state and draw or play nothing: renderers, materials, meshes, textures,
-// sprites, line renderers, particle systems, animators, audio sources and clips, canvas and UI images, gizmos.
+// Stand-ins for what Unity draws and plays (UnityEngine, UnityEngine.UI, UnityEngine.Events): a camera with Unity's
+// screen <-> world mappings, and placeholders that keep their state and draw or play nothing: renderers, materials,
+// meshes, textures, sprites, line renderers, particle systems, animators, audio sources and clips, canvas, UI images,
+// gizmos; and UI buttons whose click calls their handlers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -276,6 +278,19 @@ namespace UnityEngine
     public class Canvas : Behaviour { }
 }
 
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    // The handlers a click calls, in the order they were added.
+    public class UnityEvent
+    {
+        readonly List<UnityAction> calls = new List<UnityAction>();
+        public void AddListener(UnityAction call) => calls.Add(call);
+        public void Invoke() { foreach (UnityAction call in calls) call(); }
+    }
+}
+
 namespace UnityEngine.UI
 {
     public class Graphic : Behaviour
@@ -285,6 +300,11 @@ namespace UnityEngine.UI
     }
 
     public class MaskableGraphic : Graphic { }
+
+    public class Button : Behaviour
+    {
+        public UnityEvent onClick = new UnityEvent();
+    }
 
     public class Image : MaskableGraphic
     {
