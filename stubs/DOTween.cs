@@ -283,8 +283,6 @@ namespace DG.Tweening
             }).SetEase(Ease.Linear);
         }
 
-        public static Tweener DOShakePosition(this Transform t, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true)
-            => Shake(t, duration, strength, vibrato, fadeOut, () => t.position, v => t.position = v, false);
         public static Tweener DOShakePosition(this Camera c, float duration, float strength = 3f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
             => Shake(c.transform, duration, strength, vibrato, fadeOut, () => c.transform.position, v => c.transform.position = v, false);
         public static Tweener DOShakeAnchorPos(this RectTransform t, float duration, float strength = 100f, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true)
@@ -294,7 +292,6 @@ namespace DG.Tweening
         public static Tweener DOSizeDelta(this RectTransform t, Vector2 end, float duration, bool snapping = false) => Vector(t, duration, () => t.sizeDelta, v => t.sizeDelta = v, end);
 
         public static Tweener DOColor(this Material m, Color end, float duration) => Colour(m, duration, () => m.color, c => m.color = c, end);
-        public static Tweener DOFade(this Material m, float end, float duration) => Colour(m, duration, () => m.color, c => m.color = c, Alpha(m.color, end));
         public static Tweener DOFloat(this Material m, float end, string property, float duration) => Float(m, duration, () => m.GetFloat(property), v => m.SetFloat(property, v), end);
         public static Tweener DOColor(this SpriteRenderer r, Color end, float duration) => Colour(r, duration, () => r.color, c => r.color = c, end);
         public static Tweener DOFade(this SpriteRenderer r, float end, float duration)
@@ -302,7 +299,6 @@ namespace DG.Tweening
             float start = 0f;
             return new Tweener(r, duration, () => start = r.color.a, e => r.color = Alpha(r.color, start + (end - start) * e));
         }
-        public static Tweener DOColor(this Graphic g, Color end, float duration) => Colour(g, duration, () => g.color, c => g.color = c, end);
         public static Tweener DOFade(this Graphic g, float end, float duration)
         {
             float start = 0f;

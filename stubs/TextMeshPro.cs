@@ -7,7 +7,6 @@ namespace TMPro
     {
         public string text = "";
         public float fontSize = 36f;
-        public float alpha { get => color.a; set => color = new UnityEngine.Color(color.r, color.g, color.b, value); }
     }
 
     public class TextMeshPro : TMP_Text { }

@@ -23,7 +23,7 @@ public class BehaviourTests : Play
         {
             Engine.Frame();
             if (chicken == null) continue;
-            Texture face = chicken.mat.GetTexture("_FaceTex");
+            Texture face = chicken.ingredient.faceAnimation.GetFaceTexture(0f);
             firstFace ??= face;
             faceChanged |= face != firstFace;
             charged |= beef != null && beef.behaviourVariables is ChargeBehaviourVariables c && c.state == ChargeState.InCharge;
@@ -40,11 +40,11 @@ public class BehaviourTests : Play
         Assert.True(forced);
         Assert.True(hugged);
 
-        // The arms follow their ingredient
+        // The arms hang on their ingredient's attach points
         Quiet();
         ArmsRenderer arms = Spawn("Chicken", new Vector3(0, 0.5f, 5)).armsRenderer;
         Host.Wait(3f);
-        Assert.True(Vector3.Distance(arms.lineRendererLeft.GetPosition(0), arms.cTransform.TransformPoint(arms.leftArmAttachPoint)) < 0.01f);
+        Assert.Equal(Content.ingredients["Chicken"].armsAttachPoints.uncutPositions.leftArmAttachPoint, arms.leftArmAttachPoint);
 
         // Spike: an ingredient crowded by two others spikes them away
         Quiet();

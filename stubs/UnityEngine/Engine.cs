@@ -27,8 +27,6 @@ namespace UnityEngine
 
         /// <summary>Seconds of unscaled time in one frame (60 frames per second).</summary>
         public static float frameTime = 1f / 60f;
-        /// <summary>Exceptions thrown by game scripts, logged and counted as Unity does.</summary>
-        public static readonly List<Exception> exceptions = new List<Exception>();
         public static Action<string> log = Console.WriteLine;
 
         public static void AddScene(string name, Action build) => scenes.Add((name, build));
@@ -57,7 +55,6 @@ namespace UnityEngine
             scenes.Clear();
             pendingLoad = null;
             activeScene = new Scene { name = "", buildIndex = -1 };
-            exceptions.Clear();
             Time.Reset();
             Input.Reset();
             Physics.Reset();
@@ -79,7 +76,6 @@ namespace UnityEngine
                 AsyncOperation op = pendingLoad;
                 pendingLoad = null;
                 LoadScene(op.sceneIndex);
-                op.isDone = true;
             }
 
             StartPhase();
@@ -162,7 +158,6 @@ namespace UnityEngine
 
         internal static void Report(Exception e)
         {
-            exceptions.Add(e);
             Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         }
 
@@ -248,17 +243,17 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine co = new Coroutine { owner = owner, name = routine.GetType().Name };
+            Coroutine co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             coroutines.Add(co);
             Step(co);
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, string methodName)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in coroutines)
-                if (c.owner == owner && (methodName == null || c.name.Contains("<" + methodName + ">"))) c.stopped = true;
+                if (c.owner == owner) c.stopped = true;
         }
 
         static void StepCoroutines(bool endOfFrame)
@@ -282,7 +277,6 @@ namespace UnityEngine
                 case WaitForSeconds s: return Time.time >= co.yieldTime + s.seconds;
                 case WaitForSecondsRealtime r: return Time.realtimeSinceStartup >= co.yieldRealtime + r.waitTime;
                 case Coroutine other: return other.done || other.stopped;
-                case AsyncOperation op: return op.isDone;
                 default: return Time.frameCount > co.yieldFrame;
             }
         }
@@ -328,7 +322,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal string name;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitFor;
         internal int yieldFrame;
@@ -343,7 +336,6 @@ namespace UnityEngine
     {
         internal int sceneIndex;
         public bool allowSceneActivation = true;
-        public bool isDone { get; internal set; }
     }
 
     public static class Time
@@ -385,7 +377,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -403,7 +394,6 @@ namespace UnityEngine
         static readonly List<Touch> current = new List<Touch>();
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         public static Touch[] touches => current.ToArray();
-        public static int touchCount => current.Count;
         public static Vector3 mousePosition { get; private set; }
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 
@@ -419,7 +409,6 @@ namespace UnityEngine
             int i = current.FindIndex(t => t.fingerId == fingerId);
             if (i < 0) return;
             Touch t = current[i];
-            t.deltaPosition = position - t.position;
             t.position = position;
             if (t.phase != TouchPhase.Began) t.phase = TouchPhase.Moved;
             current[i] = t;
@@ -432,7 +421,6 @@ namespace UnityEngine
             if (i < 0) return;
             Touch t = current[i];
             t.phase = TouchPhase.Ended;
-            t.deltaPosition = Vector2.zero;
             current[i] = t;
         }
 
@@ -445,7 +433,6 @@ namespace UnityEngine
             {
                 Touch t = current[i];
                 t.phase = TouchPhase.Stationary;
-                t.deltaPosition = Vector2.zero;
                 current[i] = t;
             }
             keysDown.Clear();
@@ -471,7 +458,6 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         public static void Register(string path, Object asset) => assets[path] = asset;
         public static Object Load(string path) => assets.TryGetValue(path, out Object o) ? o : null;
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
     }
 
     public static class Debug
@@ -479,10 +465,7 @@ namespace UnityEngine
         public static void Log(object message) => Engine.log?.Invoke(message?.ToString() ?? "Null");
         public static void LogWarning(object message) => Engine.log?.Invoke("Warning: " + message);
         public static void LogError(object message) => Engine.log?.Invoke("Error: " + message);
-        public static void LogException(Exception e) => Engine.Report(e);
         public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
     }
 }
 
@@ -492,14 +475,12 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool IsValid() => buildIndex >= 0;
     }
 
     public static class SceneManager
     {
         public static Scene GetActiveScene() => Engine.ActiveScene;
         public static void LoadScene(int sceneBuildIndex) => Request(sceneBuildIndex);
-        public static void LoadScene(string sceneName) => Request(Engine.SceneIndex(sceneName));
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Request(sceneBuildIndex);
         public static AsyncOperation LoadSceneAsync(string sceneName) => Request(Engine.SceneIndex(sceneName));
 

@@ -13,7 +13,6 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public RenderTexture activeTexture = new RenderTexture();
         public float aspect => Screen.width / (float)Screen.height;
 
@@ -77,24 +76,19 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
         public Color color = Color.white;
-        public Texture mainTexture;
 
         public Material() { }
         public Material(Material source)
         {
             name = source.name;
             color = source.color;
-            mainTexture = source.mainTexture;
             floats = new Dictionary<string, float>(source.floats);
-            textures = new Dictionary<string, Texture>(source.textures);
         }
 
         public void SetFloat(string property, float value) => floats[property] = value;
         public float GetFloat(string property) => floats.TryGetValue(property, out float v) ? v : 0f;
-        public void SetTexture(string property, Texture value) => textures[property] = value;
-        public Texture GetTexture(string property) => textures.TryGetValue(property, out Texture t) ? t : null;
+        public void SetTexture(string property, Texture value) { }
     }
 
     public class Renderer : Component
@@ -126,7 +120,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
     }
 
     public class LineRenderer : Renderer
@@ -134,8 +127,6 @@ namespace UnityEngine
         Vector3[] positions = new Vector3[2];
         public float startWidth = 1f;
         public float endWidth = 1f;
-        public float widthMultiplier = 1f;
-        public bool useWorldSpace = true;
 
         public int positionCount
         {
@@ -148,8 +139,6 @@ namespace UnityEngine
             if (index >= positions.Length) Array.Resize(ref positions, index + 1);
             positions[index] = position;
         }
-
-        public Vector3 GetPosition(int index) => positions[index];
 
         public void SetPositions(Vector3[] values)
         {
@@ -180,7 +169,6 @@ namespace UnityEngine
         bool playing;
         internal Color startColor = Color.white;
         internal Mesh shapeMesh;
-        public float simulatedTime;
 
         public bool isPlaying => playing;
         public MainModule main => new MainModule(this);
@@ -195,11 +183,7 @@ namespace UnityEngine
 
         public void Simulate(float t, bool withChildren, bool restart)
         {
-            foreach (ParticleSystem p in Systems(withChildren))
-            {
-                p.simulatedTime = restart ? t : p.simulatedTime + t;
-                p.playing = false;
-            }
+            foreach (ParticleSystem p in Systems(withChildren)) p.playing = false;
         }
 
         public struct MainModule
@@ -227,25 +211,22 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public float speed = 1f;
-        public string currentState = "";
-        public readonly List<string> triggers = new List<string>();
 
-        public void Play(string stateName) => currentState = stateName;
-        public void Play(string stateName, int layer) => currentState = stateName;
-        public void CrossFade(string stateName, float transitionDuration) => currentState = stateName;
-        public void CrossFadeInFixedTime(string stateName, float transitionDuration) => currentState = stateName;
-        public void SetTrigger(string name) => triggers.Add(name);
+        public void Play(string stateName) { }
+        public void Play(string stateName, int layer) { }
+        public void CrossFade(string stateName, float transitionDuration) { }
+        public void CrossFadeInFixedTime(string stateName, float transitionDuration) { }
+        public void SetTrigger(string name) { }
     }
 
     public class AudioClip : Object
     {
         public float length { get; private set; }
-        public int samples { get; private set; }
         public int frequency { get; private set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, frequency = frequency, length = lengthSamples / (float)frequency };
+            return new AudioClip { name = name, frequency = frequency, length = lengthSamples / (float)frequency };
         }
     }
 
@@ -258,7 +239,6 @@ namespace UnityEngine
         public bool mute;
         public bool playOnAwake = true;
         float startedAt = -1f;
-        public int oneShots;
 
         public bool isPlaying => startedAt >= 0f && clip != null && (loop || Time.unscaledTime < startedAt + clip.length / Mathf.Max(0.01f, Mathf.Abs(pitch)));
 
@@ -270,7 +250,7 @@ namespace UnityEngine
 
         public void Stop() => startedAt = -1f;
         public void PlayOneShot(AudioClip oneShot) => PlayOneShot(oneShot, 1f);
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { if (oneShot != null) oneShots++; }
+        public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
     }
 
     public class Canvas : Behaviour { }
@@ -289,7 +269,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
 
         public void SetNativeSize()
         {
