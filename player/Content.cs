@@ -38,11 +38,7 @@ public static class Content
         built = true;
 
         settings = ScriptableObject.CreateInstance<GlobalSettings>();
-        for (int i = 0; i < 12; i++)
-        {
-            settings.streakTexts.Add("STREAK " + (i + 1));
-            settings.streakScores.Add(10 * (i + 1));
-        }
+        for (int i = 0; i < 12; i++) settings.streakScores.Add(10 * (i + 1));
         settings.uncutMalus = 5;
         settings.uncookedMalus = 5;
         settings.eagerArmsAnimation = Arms("Eager", 2f);
@@ -61,7 +57,6 @@ public static class Content
         wander.duration = 1.5f;
         wander.speed = 1.5f;
         wander.choiceMask = 1 << WallsLayer;
-        wander.sightMask = 1 << WallsLayer;
         wander.turnSpeed = 0.3f;
         wander.turnSmoothing = 0.2f;
         wander.armsAnimation = Arms("Walk", 2f);
@@ -80,9 +75,6 @@ public static class Content
         CharmBehaviour charm = Behaviour<CharmBehaviour>("Charm");
         charm.frequency = 5f;
         charm.charmDistance = 1.5f;
-        charm.followDistance = 2f;
-        charm.followForce = 2f;
-        charm.followTurnSpeed = 0.3f;
         charm.turnSpeed = 0.3f;
         charm.kissFX = Prefabs.fx;
         charm.charmedArmsAnimation = Arms("Charmed", 1f);

@@ -33,15 +33,6 @@ public static class Host
     public static void Key(KeyCode key) { Input.PressKey(key); Engine.Frame(); }
     public static void Wait(float seconds) => Engine.Run(seconds);
 
-    /// <summary>Where a point of the world is on the screen, in pixels.</summary>
-    public static Vector2 OnScreen(Vector3 world) => Camera.main.WorldToScreenPoint(world);
-
-    public static void Tap(Vector3 world)
-    {
-        Down(0, OnScreen(world));
-        Up(0);
-    }
-
     /// <summary>One input line: down F X Y, move F X Y, up F, key K, wait S. False when it is not understood.</summary>
     public static bool Command(string line)
     {

@@ -134,9 +134,7 @@ public static class Kitchen
         end.meatFamily = Content.meat;
         end.veggieFamily = Content.veggies;
         end.fruitFamily = Content.fruit;
-        end.skewerVisibleY = 0f;
         end.skewerHiddenY = -2000f;
-        end.skewerXs = new List<float> { -300f, 0f, 300f, 600f, 900f };
         end.lockedStarColor = Color.black;
         end.unlockedStarColor = Color.white;
         end.cinematicScoreSize = 80;

@@ -32,7 +32,6 @@ public static class Menu
         ButtonManager buttons = Kit.Make<ButtonManager>("ButtonManager", null, Vector3.zero);
         buttons.lockedStarColor = Color.black;
         buttons.unlockedStarColor = Color.white;
-        buttons.invisibleColor = Color.clear;
         buttons.buttonLargerScale = 1.3f;
         buttons.mainButtons.Add(Button<MapButton>("MapButton", new Vector3(0, 2, 0)));
         buttons.mainButtons.Add(Button<RecipeBookButton>("RecipeBookButton", new Vector3(0, -1, 0)));
@@ -101,7 +100,6 @@ public static class Menu
         {
             RecipeRank rank = Kit.Make<RecipeRank>("Rank" + letters[i], page.transform, page.transform.position);
             rank.index = i;
-            rank.rankLetter = letters[i];
             rank.value = values[i];
             recipes.recipeRanks.Add(rank);
             RecipeRankButton rankButton = Button<RecipeRankButton>("RankButton" + letters[i], bookPoint + new Vector3(-3 + 2 * i, -6.5f, 10));

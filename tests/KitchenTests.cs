@@ -25,10 +25,10 @@ public class KitchenTests : Play
         IngredientScript far = Spawn("Artichoke", new Vector3(2, 0.5f, -3));
         Host.Wait(0.2f);
         Vector3 target = new Vector3(0, 0.5f, 3);
-        Host.Down(0, Host.OnScreen(new Vector3(0.3f, 0, -3)));
+        Host.Down(0, OnScreen(new Vector3(0.3f, 0, -3)));
         Assert.True(near.held);
         Assert.False(far.held);
-        for (int i = 1; i <= 20; i++) Host.Move(0, Host.OnScreen(Vector3.Lerp(new Vector3(0.3f, 0, -3), target, i / 20f)));
+        for (int i = 1; i <= 20; i++) Host.Move(0, OnScreen(Vector3.Lerp(new Vector3(0.3f, 0, -3), target, i / 20f)));
         Host.Wait(0.3f);
         InteractionManager finger = Find<InteractionManager>();
         Assert.True(finger.lineRenderer.enabled);
@@ -62,7 +62,7 @@ public class StationTests : Play
         StartLevel("Kitchen3");
         Quiet();
         ButtonScript hold = Find<HotPlateScript>().button;
-        Host.Down(0, Host.OnScreen(Kitchen.hotPlateButton));
+        Host.Down(0, OnScreen(Kitchen.hotPlateButton));
         Host.Wait(0.1f);
         Assert.Equal(ButtonState.On, hold.state);
         Assert.True(Playing("buttonPress"));
@@ -80,7 +80,7 @@ public class StationTests : Play
         Assert.Equal(ButtonState.Off, toggle.state);
 
         ButtonScript impulse = Find<CuttingPlateScript>().buttons[0];
-        Host.Down(0, Host.OnScreen(Kitchen.cuttingPlateButton));
+        Host.Down(0, OnScreen(Kitchen.cuttingPlateButton));
         Assert.Equal(ButtonState.On, impulse.state);
         Host.Up(0);
         Host.Wait(0.1f);

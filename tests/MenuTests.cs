@@ -121,7 +121,7 @@ public class MenuTests : Play
         Tap(mapButton);
         Host.Wait(1.5f);
         WorldButton second = FindAll<WorldButton>().Single(b => b.gameObject.activeInHierarchy && b.worldIndex == 1);
-        for (int i = 0; i < 3 && Host.OnScreen(second.transform.position).x > 900; i++)
+        for (int i = 0; i < 3 && OnScreen(second.transform.position).x > 900; i++)
         {
             Drag(Menu.mapPoint + new Vector3(4, -3, 10), Menu.mapPoint + new Vector3(-4, -3, 10));
             Host.Wait(1f);

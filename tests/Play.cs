@@ -53,23 +53,30 @@ public abstract class Play : IDisposable
         return ingredient;
     }
 
+    // Where a point of the world is on the screen, in pixels.
+    protected static Vector2 OnScreen(Vector3 world) => Camera.main.WorldToScreenPoint(world);
+
     // A finger put down on a point of the world, moved to another in small steps, held there, and lifted.
     protected static void Drag(Vector3 from, Vector3 to, float hold = 0.3f, int finger = 0)
     {
-        Host.Down(finger, Host.OnScreen(from));
-        for (int i = 1; i <= 20; i++) Host.Move(finger, Host.OnScreen(Vector3.Lerp(from, to, i / 20f)));
+        Host.Down(finger, OnScreen(from));
+        for (int i = 1; i <= 20; i++) Host.Move(finger, OnScreen(Vector3.Lerp(from, to, i / 20f)));
         Host.Wait(hold);
         Host.Up(finger);
     }
 
     protected static void Hold(Vector3 at, float seconds, int finger = 0)
     {
-        Host.Down(finger, Host.OnScreen(at));
+        Host.Down(finger, OnScreen(at));
         Host.Wait(seconds);
         Host.Up(finger);
     }
 
-    protected static void Tap(Vector3 at) => Host.Tap(at);
+    protected static void Tap(Vector3 at)
+    {
+        Host.Down(0, OnScreen(at));
+        Host.Up(0);
+    }
 
     protected void NoErrors() => Assert.DoesNotContain(log, l => l.StartsWith("Error"));
 }

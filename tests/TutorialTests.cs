@@ -18,7 +18,7 @@ public class TutorialTests : Play
         Hold(Kitchen.cuttingPlateButton, 0.3f);
         Host.Wait(1.5f);
         IngredientScript cut = First(i => i.cut && !i.cooked);
-        Host.Down(1, Host.OnScreen(Kitchen.hotPlateButton));
+        Host.Down(1, OnScreen(Kitchen.hotPlateButton));
         Drag(cut.cTransform.position, Kitchen.hotPlate);
         Host.Wait(2f);
         Host.Up(1);
@@ -56,7 +56,7 @@ public class TutorialTests : Play
         Assert.Equal(4, Tuto.baseStepIndex);          // on the hot plate (TutorialOverlapChecker), not yet on
 
         ClosePanel();
-        Host.Down(1, Host.OnScreen(Kitchen.hotPlateButton));
+        Host.Down(1, OnScreen(Kitchen.hotPlateButton));
         Host.Wait(0.3f);
         Assert.Equal(5, Tuto.baseStepIndex);          // the hot plate is on
         ClosePanel();
