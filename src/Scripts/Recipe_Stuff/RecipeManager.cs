@@ -16,11 +16,6 @@ public class RecipeManager : MonoBehaviour
     // Called once the save is loaded: ranks the recipes and builds the book
     public void InitializeRecipes()
     {
-        if (DataManager.Instance.data.recipes != null && DataManager.Instance.data.recipes.Count > 0)
-        {
-            recipes = DataManager.Instance.data.recipes;
-        }
-
         foreach (RecipeRank rank in recipeRanks)
         {
             rank.recipes = new List<Recipe>();
