@@ -55,7 +55,8 @@ public class SkewerTests : Play
         Assert.Equal(10 + 20 + 30 + recipe, ScoreManager.Instance.score);
         Assert.Equal(ScoreManager.Instance.score, ScoreManager.Instance.bestScore);
         Assert.True(ScoreManager.Instance.rankStamp.gameObject.activeSelf);
-        Assert.Equal(ScoreManager.Instance.rankStampSprites[1], ScoreManager.Instance.rankStamp.sprite);
+        int stamp = ScoreManager.Instance.stampScoreThresholds.Last(t => ScoreManager.Instance.skewerScore > t.x).y;
+        Assert.Equal(ScoreManager.Instance.rankStampSprites[stamp], ScoreManager.Instance.rankStamp.sprite);
         Assert.Equal(Color.white, ScoreManager.Instance.starOne.color);
         Assert.True(ScoreManager.Instance.tapToContinue.activeSelf);
         Assert.Single(GameEndManager.Instance.skewers);
