@@ -95,17 +95,19 @@ public class StationTests : Play
     }
 
     [Fact]
-    public void KnifeCutsThenCrushes()
+    public void KnifeCutsOnceASecondKeepingTheCookingThenCrushes()
     {
         StartLevel("Kitchen3");
         Quiet();
-        Spawn("Chicken", Kitchen.cuttingPlate);
+        Spawn("Chicken", Kitchen.cuttingPlate, cooked: true);
         Host.Wait(0.2f);
         Tap(Kitchen.cuttingPlateButton);
-        Host.Wait(1.5f);
+        Host.Wait(0.8f);
         IngredientScript cut = GameManager.Instance.ingredients.Single();
-        Assert.True(cut.cut);
+        Assert.True(cut.cut && cut.cooked);
         Assert.Equal("Chicken", cut.ingredient.name);
+        Assert.False(cut.OnCut());
+        Host.Wait(0.7f);
         cut.cTransform.position = Kitchen.cuttingPlate;
         Host.Wait(0.5f);
         Tap(Kitchen.cuttingPlateButton);

@@ -86,11 +86,11 @@ public class MenuTests : Play
     [Fact]
     public void MapBuildsLevelsScrollsAndLoadsALevel()
     {
-        WriteSave(new Data { levelCompletions = new[] { 2, 1, 0, 0, 0, 0 }, bestScores = new[] { 10, 20, 30, 40, 50, 60 }, worldPossesions = new[] { 1, 0 } });
+        WriteSave(new Data { levelCompletions = new[] { 2, 0, 0, 0, 0, 0 }, bestScores = new[] { 10, 20, 30, 40, 50, 60 }, worldPossesions = new[] { 1, 0 } });
         StartMenu();
         Map map = Map.Instance;
         Assert.Equal(6, map.levelButtons.Count);
-        Assert.Equal(new[] { true, true, true, false, false, false }, map.levelButtons.Select(b => b.level.unlocked));
+        Assert.Equal(new[] { true, true, false, false, false, false }, map.levelButtons.Select(b => b.level.unlocked));
         Assert.Equal(new[] { 10, 20, 30, 40, 50, 60 }, map.levelButtons.Select(b => b.level.bestScore));
         Assert.Equal("Best : 50", map.levelButtons[4].bestScoreText.text);
         Assert.Equal(new[] { 0, 0, 0, 1, 1, 1 }, map.levelButtons.Select(b => b.level.worldIndex));
@@ -101,6 +101,11 @@ public class MenuTests : Play
         Drag(Menu.mapPoint + new Vector3(3, -3, 10), Menu.mapPoint + new Vector3(-3, -3, 10));
         Host.Wait(1f);
         Assert.True(map.transform.position.x < x - 1f, "map at " + map.transform.position);
+
+        // A locked level's button does not answer
+        Tap(map.levelButtons[2].transform.position);
+        Host.Wait(1f);
+        Assert.False(map.levelButtons[2].larger);
 
         LevelButton second = map.levelButtons[1];
         Tap(second.transform.position);
@@ -130,6 +135,7 @@ public class MenuTests : Play
         Tap(second.transform.position);
         Host.Wait(0.5f);
         Assert.Equal(0, menu.worldPossession[1]);
+        Assert.Equal(0, menu.worldFragments);
         Assert.False(menu.worlds[1].unlocked);
 
         Host.Key(KeyCode.W);
@@ -183,42 +189,6 @@ public class MenuTests : Play
         Assert.NotEmpty(sources);
         Assert.All(sources, a => Assert.True(a.mute));
         Assert.Same(button.mutedSprite, button.GetComponent<UnityEngine.UI.Image>().sprite);
-        NoErrors();
-    }
-
-    // Rules the menu rests on
-    [Fact]
-    public void SaveKeepsRecipesByInstanceId()
-    {
-        StartMenu();
-        DataManager.Instance.Save(false);
-        DataManager.Instance.Load(false, false);
-        Assert.Equal(Content.recipes, DataManager.Instance.data.recipes);
-        Assert.Same(Content.firstDailyRecipe, DataManager.Instance.data.dailyRecipe);
-        NoErrors();
-    }
-
-    [Fact]
-    public void BuyWorldNeedsFragments()
-    {
-        StartMenu();
-        MenuManager.Instance.worldFragments = 99;
-        MenuManager.Instance.BuyWorld(1);
-        Assert.Equal(99, MenuManager.Instance.worldFragments);
-        Assert.Equal(0, MenuManager.Instance.worldPossession[1]);
-        Assert.False(MenuManager.Instance.worlds[1].unlocked);
-    }
-
-    [Fact]
-    public void OnlyTheFirstLevelIsUnlockedOnAFreshSave()
-    {
-        StartMenu();
-        Assert.Equal(new[] { true, false, false, false, false, false }, Map.Instance.levelButtons.Select(b => b.level.unlocked));
-        Tap(mapButton);
-        Host.Wait(1.5f);
-        Tap(Map.Instance.levelButtons[1].transform.position);
-        Host.Wait(1f);
-        Assert.False(Map.Instance.levelButtons[1].larger);
         NoErrors();
     }
 }

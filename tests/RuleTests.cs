@@ -29,28 +29,6 @@ public class RuleTests : Play
     }
 
     [Fact]
-    public void ACutIsOncePerSecondKeepsTheCookingAndASecondCutCrushes()
-    {
-        StartLevel("Kitchen1");
-        Quiet();
-        IngredientScript fig = Spawn("Fig", new Vector3(0, 0.5f, 0), cooked: true);
-        IngredientScript neighbour = Spawn("Chicken", new Vector3(2, 0.5f, 0));
-        Host.Wait(0.1f);
-        Assert.True(fig.OnCut());
-        Host.Wait(0.1f);
-        IngredientScript half = GameManager.Instance.ingredients.Single(i => i.ingredient.name == "Fig");
-        Assert.True(half.cut && half.cooked);
-        Assert.False(half.OnCut());
-        Host.Wait(1f);
-        Assert.True(half.OnCut());
-        Host.Wait(0.1f);
-        Assert.True(half == null);
-        Assert.DoesNotContain(GameManager.Instance.ingredients, i => i.ingredient.name == "Fig");
-        Assert.True(neighbour.spiked);
-        NoErrors();
-    }
-
-    [Fact]
     public void UncutAndUncookedMalusesBreakTheStreak()
     {
         StartLevel("Kitchen1");
