@@ -37,15 +37,6 @@ public static class Host
     public static void Key(KeyCode key) { Input.PressKey(key); Engine.Frame(); }
     public static void Wait(float seconds) => Engine.Run(seconds);
 
-    /// <summary>Where a point of the world is on the screen, in pixels.</summary>
-    public static Vector2 OnScreen(Vector3 world) => Camera.main.WorldToScreenPoint(world);
-
-    public static void Tap(Vector3 world)
-    {
-        Down(0, OnScreen(world));
-        Up(0);
-    }
-
     /// <summary>Clicks the UI button of that name if it is on screen (active in the hierarchy), then runs a frame.</summary>
     public static bool Press(string name)
     {
