@@ -71,7 +71,7 @@ public static class Menu
             map.levelButtonsSprites.Add(new Sprite());
             map.worldButtonsSprites.Add(new Sprite());
         }
-        map.worldCasesParent = Kit.Make("WorldCases", null, Vector3.zero).transform;
+        map.worldCasesParent = Kit.Make("WorldCases", map.transform, map.transform.position).transform;
         GameObject worldCase = Kit.Make("WorldCase", null, mapPoint + new Vector3(0, 4, 10));
         map.worldButton = Button<WorldButton>("WorldButton", worldCase.transform.position);
         map.worldButton.transform.SetParent(worldCase.transform, true);
