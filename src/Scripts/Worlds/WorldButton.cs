@@ -40,6 +40,7 @@ public class WorldButton : MenuButton
         else if(MenuManager.Instance.worldPossession[worldIndex] == 1)
         {
             transform.localPosition = new Vector3(transform.localPosition.x, MenuManager.Instance.worldButtonBoughtZPosition, transform.localPosition.z);
+            canActivate = false;
 
         }
         else
