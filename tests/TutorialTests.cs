@@ -122,6 +122,13 @@ public class TutorialTests : Play
         Assert.Contains(beef, SkewerManager.Instance.skeweredIngredients);
         Assert.True(ScoreManager.Instance.invalidSkewer.activeSelf);
         Assert.Equal(0, ScoreManager.Instance.skewerScore);
+
+        // As that skewer goes out, the bonus multiplier is presented.
+        Host.Wait(2f);
+        Assert.True(ScoreManager.Instance.waitingToStop);
+        Tap(blank);
+        Host.Wait(1f);
+        Assert.Equal(4, Tuto.timerStepIndex);
         NoErrors();
     }
 

@@ -357,7 +357,7 @@ public class SkewerManager : MonoBehaviour
             {
                 if (TutorialManager.Instance.timerStepIndex == 1)
                     TutorialManager.Instance.PresentConstraintAfterSkewer();
-                else if (TutorialManager.Instance.timerStepIndex == 2)
+                else if (TutorialManager.Instance.timerStepIndex == 3)
                     TutorialManager.Instance.PresentBonusMultiplier();
             }
             else if (TutorialManager.Instance.recipeTutorialOngoing)
