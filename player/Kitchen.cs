@@ -344,8 +344,8 @@ public static class Kitchen
         tutorial.panelOpeningSpeed = 0.2f;
         tutorial.inputBlockingTime = 0.2f;
         tutorial.forcedAngle = 180;
-        tutorial.forcesConstraints = kind == 2;
-        tutorial.forcedConstraints = new[] { -1, 0, -1 };
+        tutorial.forcesConstraints = kind <= 2;
+        tutorial.forcedConstraints = kind == 2 ? new[] { -1, 0, -1 } : new[] { -1, -1, -1 };
         tutorial.chickenDroppingDelay = 0.5f;
         tutorial.burningWarnDelay = 0.5f;
         tutorial.congratulationsDelay = 0.5f;
