@@ -172,6 +172,7 @@ public static class Kitchen
         Kit.Make<IngredientIntroductionManager>("IngredientIntroductionManager", null, Vector3.zero);
         Scenes.Opening(canvas);
         if (plan.dailyPanel) Scenes.DailyPanel(canvas);
+        if (plan.dailyPanel) Kit.Make<RecipeManager>("RecipeManager", null, Vector3.zero).recipes = new List<Recipe>(Content.recipes);
 
         if (plan.hotPlate) HotPlate(buttons["hotPlate"]);
         if (plan.cuttingPlate) CuttingPlate(buttons["cuttingPlate"]);
