@@ -250,6 +250,8 @@ public static class Kitchen
         plate.timeToTurnOnAndOff = 0.3f;
         plate.onAlpha = 1f;
         plate.sizzlingSound = Kit.Make<DynamicAudioSource>("Sizzling", plate.transform, hotPlate);
+        plate.sizzlingSound.clip = Content.Clip("Sizzling", 2f);
+        plate.sizzlingSound.startsMuted = true;
         plate.sizzlingSound.loops = true;
         plate.sizzlingSound.baseVolume = 0.1f;
         Particles(plate);
