@@ -6,7 +6,7 @@ using PathCreation.Examples;
 
 // A level's scene: a kitchen counter seen from above (the camera 20 units over it, looking down, +z up the
 // screen), its walls, the game's managers and UI, and the stations of the level's plan with their buttons.
-// The counter's top is at y = 0, from x -6 to 6 and from z -10 to 10.
+// The counter's top is at y = 0, from x -6 to 6 and from z -10 to 10; its collider reaches past the view's edges.
 public static class Kitchen
 {
     public static readonly Vector3 hotPlate = new Vector3(-3.5f, 0.6f, 5f);
@@ -36,7 +36,7 @@ public static class Kitchen
         cameraObject.AddComponent<Camera>();
 
         GameObject counter = Kit.Make("Counter", null, new Vector3(0, -0.5f, 0), Content.GroundLayer);
-        Kit.Box(counter, new Vector3(12, 1, 20));
+        Kit.Box(counter, new Vector3(14, 1, 24));
         Wall(new Vector3(-6.5f, 1f, 0), new Vector3(1, 3, 22));
         Wall(new Vector3(6.5f, 1f, 0), new Vector3(1, 3, 22));
         Wall(new Vector3(0, 1f, -10.5f), new Vector3(14, 3, 1));
