@@ -182,6 +182,7 @@ public static class Content
             side.xCurve = AnimationCurve.Constant(0f, 1f, 0f);
             side.yCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 0.2f), new Keyframe(1f, 0f));
             side.zCurve = AnimationCurve.Constant(0f, 1f, 0f);
+            foreach (AnimationCurve curve in new[] { side.xCurve, side.yCurve, side.zCurve }) curve.preWrapMode = curve.postWrapMode = WrapMode.Loop;
         }
         return arms;
     }

@@ -408,10 +408,14 @@ namespace UnityEngine
         public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
     }
 
+    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+
     [Serializable]
     public class AnimationCurve
     {
         public Keyframe[] keys;
+        public WrapMode preWrapMode;
+        public WrapMode postWrapMode;
         public AnimationCurve() { keys = new Keyframe[0]; }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; Array.Sort(this.keys, (p, q) => p.time.CompareTo(q.time)); }
         public int length => keys.Length;
@@ -424,10 +428,15 @@ namespace UnityEngine
         public static AnimationCurve Constant(float t0, float t1, float v) => new AnimationCurve(new Keyframe(t0, v), new Keyframe(t1, v));
         public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
 
-        // Cubic Hermite between keys, clamped before the first key and after the last.
+        // Cubic Hermite between keys. Before the first key and after the last, as the wrap mode there says: the keys'
+        // span repeated (Loop) or run back and forth (PingPong), else clamped.
         public float Evaluate(float t)
         {
             if (keys == null || keys.Length == 0) return 0f;
+            float start = keys[0].time, span = keys[keys.Length - 1].time - start;
+            WrapMode wrap = t < start ? preWrapMode : t > start + span ? postWrapMode : WrapMode.Default;
+            if (span > 0f && wrap == WrapMode.Loop) t = start + Mathf.Repeat(t - start, span);
+            else if (span > 0f && wrap == WrapMode.PingPong) t = start + span - Mathf.Abs(Mathf.Repeat(t - start, 2f * span) - span);
             if (t <= keys[0].time) return keys[0].value;
             Keyframe last = keys[keys.Length - 1];
             if (t >= last.time) return last.value;
