@@ -311,6 +311,8 @@ public static class Kitchen
         laser.laserRadius = 1.2f;
         laser.target = Kit.Make("LaserTarget", null, laserTarget).transform;
         laser.follower = laser.target.gameObject.AddComponent<PathFollower>();
+        laser.follower.path = new[] { laserTarget, laserTarget + new Vector3(-0.5f, 0, 0.5f), laserTarget + new Vector3(-1f, 0, 0), laserTarget + new Vector3(-0.5f, 0, -0.5f) };
+        laser.follower.speed = 0.5f;
         laser.laserPivot = Kit.Make("LaserPivot", laser.transform, laser.transform.position).transform;
         laser.laserDistanceFromPivot = 0.5f;
         laser.laserCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
