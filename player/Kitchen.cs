@@ -56,8 +56,8 @@ public static class Kitchen
         // Buttons first: a held button is let go in its Update, then pressed again by the finger.
         Dictionary<string, ButtonScript> buttons = new Dictionary<string, ButtonScript>();
         if (plan.hotPlate) buttons["hotPlate"] = Button(hotPlateButton, ButtonMode.Hold);
-        if (plan.cuttingPlate) buttons["cuttingPlate"] = Button(cuttingPlateButton, ButtonMode.Impulse);
-        if (plan.cuttingHole) buttons["cuttingHole"] = Button(cuttingHoleButton, ButtonMode.Impulse);
+        if (plan.cuttingPlate) buttons["cuttingPlate"] = Button(cuttingPlateButton, ButtonMode.Hold);
+        if (plan.cuttingHole) buttons["cuttingHole"] = Button(cuttingHoleButton, ButtonMode.Hold);
         if (plan.laser) buttons["laser"] = Button(laserButton, ButtonMode.Toggle);
 
         // The fridge's particles read the handle before a finger moves it.

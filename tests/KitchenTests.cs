@@ -57,7 +57,7 @@ public class StationTests : Play
     static bool Playing(string sound) => FindAll<AudioSource>().Any(a => a.isPlaying && a.clip != null && a.clip.name == sound);
 
     [Fact]
-    public void ButtonsHoldToggleAndImpulse()
+    public void ButtonsHoldAndToggle()
     {
         StartLevel("Kitchen3");
         Quiet();
@@ -79,12 +79,13 @@ public class StationTests : Play
         Tap(Kitchen.laserButton);
         Assert.Equal(ButtonState.Off, toggle.state);
 
-        ButtonScript impulse = Find<CuttingPlateScript>().buttons[0];
+        // The cutting plate's button is a held one too: on from the frame it is pressed, off once let go
+        ButtonScript knife = Find<CuttingPlateScript>().buttons[0];
         Host.Down(0, Host.OnScreen(Kitchen.cuttingPlateButton));
-        Assert.Equal(ButtonState.On, impulse.state);
+        Assert.Equal(ButtonState.On, knife.state);
         Host.Up(0);
         Host.Wait(0.1f);
-        Assert.Equal(ButtonState.Off, impulse.state);
+        Assert.Equal(ButtonState.Off, knife.state);
 
         // An ingredient dropped on a held button keeps it on while it stays there
         IngredientScript chicken = Spawn("Chicken", new Vector3(0, 0.5f, 6));

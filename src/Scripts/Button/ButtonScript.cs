@@ -33,7 +33,7 @@ public class ButtonScript : MonoBehaviour
                 break;
         }
 
-        if(state == ButtonState.On && buttonMode != ButtonMode.Toggle)
+        if(state == ButtonState.On && buttonMode == ButtonMode.Hold)
         {
             if(!Physics.CheckBox(triggerCheck.bounds.center, triggerCheck.bounds.extents,transform.rotation, triggerCheckMask.value))
             {
@@ -46,7 +46,7 @@ public class ButtonScript : MonoBehaviour
     {
         if (GameEndManager.Instance.gameEnding) return;
 
-        if (buttonMode != ButtonMode.Toggle && state == ButtonState.Off)
+        if (buttonMode == ButtonMode.Hold && state == ButtonState.Off)
         {
             buttonRenderer.sharedMaterial = onMaterial;
             state = ButtonState.On;
@@ -69,7 +69,7 @@ public class ButtonScript : MonoBehaviour
 
     public virtual void OnLetGo()
     {
-        if (buttonMode != ButtonMode.Toggle && state == ButtonState.On)
+        if (buttonMode == ButtonMode.Hold && state == ButtonState.On)
         {
             buttonRenderer.sharedMaterial = offMaterial;
             state = ButtonState.Off;
