@@ -65,7 +65,7 @@ public static class Menu
         map.scrollSpeed = 0.5f;
         map.smoothSpeed = 0.05f;
         map.decayingMultiplier = 0.9f;
-        map.buttonSizeBonusCurve = AnimationCurve.Linear(0f, 0.3f, 5f, 0f);
+        map.buttonSizeBonusCurve = AnimationCurve.Linear(10f, 0.3f, 11f, 0f);
         foreach ((int price, string[] levels) w in Content.worlds)
         {
             map.levelButtonsSprites.Add(new Sprite());

@@ -46,7 +46,7 @@ public static class Prefabs
             levelButton = new GameObject("LevelButton");
             Kit.Box(levelButton, new Vector3(1.5f, 1.5f, 0.2f));
             LevelButton button = levelButton.AddComponent<LevelButton>();
-            button.minSizeDistance = 5f;
+            button.minSizeDistance = 11f;
             Kit.Fill(button);
             button.levelInfo.transform.SetParent(button.body.transform, false);
 
