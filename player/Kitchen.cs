@@ -7,7 +7,7 @@ using PathCreation.Examples;
 
 // A level's scene: a kitchen counter seen from above (the camera 20 units over it, looking down, +z up the
 // screen), its walls, the game's managers and UI, and the stations of the level's plan with their buttons.
-// The counter's top is at y = 0, from x -6 to 6 and from z -10 to 10.
+// The counter's top is at y = 0, from x -6 to 6 and from z -10 to 10; its collider reaches past the view's edges.
 public static class Kitchen
 {
     public static readonly Vector3 hotPlate = new Vector3(-3.5f, 0.6f, 5f);
@@ -37,7 +37,7 @@ public static class Kitchen
         cameraObject.AddComponent<Camera>();
 
         GameObject counter = Kit.Make("Counter", null, new Vector3(0, -0.5f, 0), Content.GroundLayer);
-        Kit.Box(counter, new Vector3(12, 1, 20));
+        Kit.Box(counter, new Vector3(14, 1, 24));
         Wall(new Vector3(-6.5f, 1f, 0), new Vector3(1, 3, 22));
         Wall(new Vector3(6.5f, 1f, 0), new Vector3(1, 3, 22));
         Wall(new Vector3(0, 1f, -10.5f), new Vector3(14, 3, 1));
@@ -62,8 +62,8 @@ public static class Kitchen
         // Buttons first: a held button is let go in its Update, then pressed again by the finger.
         Dictionary<string, ButtonScript> buttons = new Dictionary<string, ButtonScript>();
         if (plan.hotPlate) buttons["hotPlate"] = Button(hotPlateButton, ButtonMode.Hold);
-        if (plan.cuttingPlate) buttons["cuttingPlate"] = Button(cuttingPlateButton, ButtonMode.Impulse);
-        if (plan.cuttingHole) buttons["cuttingHole"] = Button(cuttingHoleButton, ButtonMode.Impulse);
+        if (plan.cuttingPlate) buttons["cuttingPlate"] = Button(cuttingPlateButton, ButtonMode.Hold);
+        if (plan.cuttingHole) buttons["cuttingHole"] = Button(cuttingHoleButton, ButtonMode.Hold);
         if (plan.laser) buttons["laser"] = Button(laserButton, ButtonMode.Toggle);
 
         // The fridge's particles read the handle before a finger moves it.
@@ -183,6 +183,7 @@ public static class Kitchen
         {
             DailyRecipePanel daily = Scenes.DailyPanel(canvas);
             Kit.Click(Kit.UI("DailyRecipeToggle", daily.transform), daily.Toggle);
+            Kit.Make<RecipeManager>("RecipeManager", null, Vector3.zero).recipes = new List<Recipe>(Content.recipes);
         }
 
         if (plan.hotPlate) HotPlate(buttons["hotPlate"]);
@@ -261,6 +262,8 @@ public static class Kitchen
         plate.timeToTurnOnAndOff = 0.3f;
         plate.onAlpha = 1f;
         plate.sizzlingSound = Kit.Make<DynamicAudioSource>("Sizzling", plate.transform, hotPlate);
+        plate.sizzlingSound.clip = Content.Clip("Sizzling", 2f);
+        plate.sizzlingSound.startsMuted = true;
         plate.sizzlingSound.loops = true;
         plate.sizzlingSound.baseVolume = 0.1f;
         Particles(plate);
@@ -320,6 +323,8 @@ public static class Kitchen
         laser.laserRadius = 1.2f;
         laser.target = Kit.Make("LaserTarget", null, laserTarget).transform;
         laser.follower = laser.target.gameObject.AddComponent<PathFollower>();
+        laser.follower.path = new[] { laserTarget, laserTarget + new Vector3(-0.5f, 0, 0.5f), laserTarget + new Vector3(-1f, 0, 0), laserTarget + new Vector3(-0.5f, 0, -0.5f) };
+        laser.follower.speed = 0.5f;
         laser.laserPivot = Kit.Make("LaserPivot", laser.transform, laser.transform.position).transform;
         laser.laserDistanceFromPivot = 0.5f;
         laser.laserCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
@@ -356,8 +361,8 @@ public static class Kitchen
         tutorial.panelOpeningSpeed = 0.2f;
         tutorial.inputBlockingTime = 0.2f;
         tutorial.forcedAngle = 180;
-        tutorial.forcesConstraints = kind == 2;
-        tutorial.forcedConstraints = new[] { -1, 0, -1 };
+        tutorial.forcesConstraints = kind <= 2;
+        tutorial.forcedConstraints = kind == 2 ? new[] { -1, 0, -1 } : new[] { -1, -1, -1 };
         tutorial.chickenDroppingDelay = 0.5f;
         tutorial.burningWarnDelay = 0.5f;
         tutorial.congratulationsDelay = 0.5f;

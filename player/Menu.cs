@@ -64,13 +64,13 @@ public static class Menu
         map.scrollSpeed = 0.5f;
         map.smoothSpeed = 0.05f;
         map.decayingMultiplier = 0.9f;
-        map.buttonSizeBonusCurve = AnimationCurve.Linear(0f, 0.3f, 5f, 0f);
+        map.buttonSizeBonusCurve = AnimationCurve.Linear(10f, 0.3f, 11f, 0f);
         foreach ((int price, string[] levels) w in Content.worlds)
         {
             map.levelButtonsSprites.Add(new Sprite());
             map.worldButtonsSprites.Add(new Sprite());
         }
-        map.worldCasesParent = Kit.Make("WorldCases", null, Vector3.zero).transform;
+        map.worldCasesParent = Kit.Make("WorldCases", map.transform, map.transform.position).transform;
         GameObject worldCase = Kit.Make("WorldCase", null, mapPoint + new Vector3(0, 4, 10));
         map.worldButton = Button<WorldButton>("WorldButton", worldCase.transform.position);
         map.worldButton.transform.SetParent(worldCase.transform, true);
