@@ -38,10 +38,10 @@ public static class Kitchen
 
         GameObject counter = Kit.Make("Counter", null, new Vector3(0, -0.5f, 0), Content.GroundLayer);
         Kit.Box(counter, new Vector3(14, 1, 24));
-        Wall(new Vector3(-6.5f, 1f, 0), new Vector3(1, 3, 22));
-        Wall(new Vector3(6.5f, 1f, 0), new Vector3(1, 3, 22));
-        Wall(new Vector3(0, 1f, -10.5f), new Vector3(14, 3, 1));
-        Wall(new Vector3(0, 1f, 10.5f), new Vector3(14, 3, 1));
+        Wall(new Vector3(-6.5f, 1f, 0), new Vector3(1, 80, 22));
+        Wall(new Vector3(6.5f, 1f, 0), new Vector3(1, 80, 22));
+        Wall(new Vector3(0, 1f, -10.5f), new Vector3(14, 80, 1));
+        Wall(new Vector3(0, 1f, 10.5f), new Vector3(14, 80, 1));
 
         Scenes.Managers();
         Transform canvas = Scenes.Canvas();

@@ -122,15 +122,25 @@ public class StationTests : Play
     {
         StartLevel("Kitchen1");
         Quiet();
-        Spawn("Tomato", Kitchen.cuttingHole);
-        Tap(Kitchen.cuttingHoleButton);
+        // A finger drops a tomato at one corner of the hole and holds its button, then a chicken at the opposite corner.
+        Vector3 from = Kitchen.spawnZone, hole = Kitchen.cuttingHole, corner = new Vector3(0.4f, 0, 0.4f);
+        Spawn("Tomato", from);
+        Drag(from, hole - corner);
+        Hold(Kitchen.cuttingHoleButton, 0.5f);
+        Spawn("Chicken", from);
+        Drag(from, hole + corner);
+        Hold(Kitchen.cuttingHoleButton, 0.5f);
         Host.Wait(1.5f);
-        IngredientScript back = GameManager.Instance.ingredients.Single();
-        Assert.True(back.cut);
-        Assert.Equal("Tomato", back.ingredient.name);
+        Assert.Equal(new[] { "Chicken", "Tomato" }, GameManager.Instance.ingredients.Select(i => i.ingredient.name).OrderBy(n => n));
         Host.Wait(6f);
-        Assert.True(back.cCollider.enabled);
-        Assert.True(Mathf.Abs(back.cTransform.position.y - 0.5f) < 0.2f);
+        // What the portal throws comes down on the counter, between the walls.
+        foreach (IngredientScript back in GameManager.Instance.ingredients)
+        {
+            Vector3 at = back.cTransform.position;
+            Assert.True(back.cut);
+            Assert.True(back.cCollider.enabled);
+            Assert.True(Mathf.Abs(at.x) < 6f && Mathf.Abs(at.z) < 10f && Mathf.Abs(at.y - 0.5f) < 0.2f, back.ingredient.name + " at " + at);
+        }
         NoErrors();
     }
 
