@@ -72,7 +72,8 @@ public class DailyRecipePanel : MonoBehaviour
                 dailyRecipeAccomplished = false;
             }
         }
-        SetRecipe(currentRecipe);
+        if (currentRecipe != null)
+            SetRecipe(currentRecipe);
     }
 
     public bool CheckRecipe(Recipe recipe)
@@ -100,7 +101,7 @@ public class DailyRecipePanel : MonoBehaviour
         dailyRecipeAccomplished = true;
 
         float range = 5;
-        transform.DOMove(transform.position, range).OnComplete(() =>
+        DOTween.To(() => range, x => range = x, 0, range).OnComplete(() =>
         {
             currentRecipe = null;
         });

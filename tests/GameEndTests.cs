@@ -47,6 +47,29 @@ public class GameEndTests : Play
         NoErrors();
     }
 
+    // A level started by name on a new save: its first end records its stars, and the menu keeps them and its best.
+    [Fact]
+    public void FirstEndWithoutASaveRecordsStarsThatTheMenuKeeps()
+    {
+        Host.Load("Kitchen1");
+        Host.Wait(1f);
+        PlayAllSkewers();
+        Host.Wait(30f);
+        GameEndManager end = GameEndManager.Instance;
+        int stars = end.score >= 300 ? 3 : end.score >= 150 ? 2 : end.score >= 50 ? 1 : 0;
+        Assert.True(stars > 0);
+        Assert.Equal(stars, end.levelCompletions[3]);
+        Assert.Equal(end.unlockedStarColor, end.starOne.color);
+        int best = ScoreManager.Instance.bestScore;
+        Assert.True(best > 0);
+        Press("backToMenuButton");
+        Host.Wait(2f);
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.Equal(stars, MenuManager.Instance.levelCompletions[3]);
+        Assert.Equal(best, MenuManager.Instance.bestScores[3]);
+        NoErrors();
+    }
+
     [Fact]
     public void PauseMuteRestartNextLevelAndMenu()
     {

@@ -124,13 +124,14 @@ public class StationTests : Play
         Quiet();
         // A finger drops a tomato at one corner of the hole and holds its button, then a chicken at the opposite corner.
         Vector3 from = Kitchen.spawnZone, hole = Kitchen.cuttingHole, corner = new Vector3(0.4f, 0, 0.4f);
-        Spawn("Tomato", from);
+        GameObject tomato = Spawn("Tomato", from).gameObject;
         Drag(from, hole - corner);
         Hold(Kitchen.cuttingHoleButton, 0.5f);
-        Spawn("Chicken", from);
+        GameObject chicken = Spawn("Chicken", from).gameObject;
         Drag(from, hole + corner);
         Hold(Kitchen.cuttingHoleButton, 0.5f);
         Host.Wait(1.5f);
+        Assert.True(tomato == null && chicken == null);   // what fell through is gone, not left falling
         Assert.Equal(new[] { "Chicken", "Tomato" }, GameManager.Instance.ingredients.Select(i => i.ingredient.name).OrderBy(n => n));
         Host.Wait(6f);
         // What the portal throws comes down on the counter, between the walls.
@@ -166,6 +167,24 @@ public class StationTests : Play
         Hold(Kitchen.hotPlateButton, Content.fruit.uncutCookingTime + 0.6f);
         Assert.True(onPlate.cooked);
         Assert.False(onPlate.burnt);
+
+        // One that leaves the plate and comes back to another smoke slot is still cooking there
+        Vector3 away = Kitchen.hotPlate + new Vector3(4f, 0, 0);
+        onPlate.cTransform.position = away;
+        IngredientScript other = Spawn("Chicken", Kitchen.hotPlate);
+        other.Stun(20f, false, false);
+        Host.Down(1, OnScreen(Kitchen.hotPlateButton));
+        Host.Wait(0.5f);
+        onPlate.cTransform.position = Kitchen.hotPlate + new Vector3(0, 0, 0.8f);
+        Host.Wait(0.2f);
+        onPlate.cTransform.position = away;
+        Host.Wait(0.2f);
+        other.cTransform.position = away - new Vector3(0, 0, 2f);
+        Host.Wait(0.2f);
+        onPlate.cTransform.position = Kitchen.hotPlate;
+        Host.Wait(0.2f);
+        Assert.True(onPlate.cooking);
+        Host.Up(1);
 
         IngredientScript lasered = Spawn("Salmon", Kitchen.laserTarget);
         Host.Wait(0.2f);

@@ -24,8 +24,8 @@ public class TutorialTests : Play
         Host.Up(1);
     }
 
-    [Fact]
-    public void BaseTutorialLeadsToTheForcedSkewer()
+    // From the start to the chicken cut, step 3, whose panel is up.
+    void ToTheCut()
     {
         StartLevel("Tutorial1");
         Assert.Equal(0, Tuto.baseStepIndex);
@@ -49,7 +49,12 @@ public class TutorialTests : Play
         Hold(Kitchen.cuttingPlateButton, 0.3f);
         Host.Wait(1.5f);
         Assert.Equal(3, Tuto.baseStepIndex);          // cut
+    }
 
+    [Fact]
+    public void BaseTutorialLeadsToTheForcedSkewer()
+    {
+        ToTheCut();
         ClosePanel();
         Drag(GameManager.Instance.ingredients[0].cTransform.position, Kitchen.hotPlate);
         Host.Wait(0.3f);
@@ -80,6 +85,34 @@ public class TutorialTests : Play
         Assert.Equal(SkewerState.Scoring, SkewerManager.Instance.state);
         Assert.Equal(180f, SkewerManager.Instance.skewerPivot.localEulerAngles.y, 1);
         Assert.True(Tuto.helpSlots.activeSelf);       // only the forced-angle skew shows them
+        NoErrors();
+    }
+
+    // A chicken found cooked as step 3 sees it on the plate, or as step 4 sees the plate on: one step on, with its panel.
+    [Fact]
+    public void CookedChickenGoesOnOneStepWithItsPanel()
+    {
+        ToTheCut();
+        ClosePanel();
+        IngredientScript chicken = GameManager.Instance.ingredients[0];
+        chicken.cTransform.position = Kitchen.hotPlate;
+        Host.Wait(1 / 60f);
+        chicken.OnCookImmediate();
+        Host.Wait(0.5f);
+        Assert.Equal(6, Tuto.baseStepIndex);
+        Assert.True(Tuto.baseTutorialPanels[6].activeSelf);
+
+        ToTheCut();
+        ClosePanel();
+        chicken = GameManager.Instance.ingredients[0];
+        Drag(chicken.cTransform.position, Kitchen.hotPlate);
+        Host.Wait(1f);
+        Assert.Equal(4, Tuto.baseStepIndex);
+        chicken.OnCookImmediate();
+        Host.Down(1, OnScreen(Kitchen.hotPlateButton));   // closes the panel and turns the plate on
+        Host.Wait(0.5f);
+        Assert.Equal(6, Tuto.baseStepIndex);
+        Assert.True(Tuto.baseTutorialPanels[6].activeSelf);
         NoErrors();
     }
 
@@ -198,6 +231,9 @@ public class TutorialTests : Play
         Assert.True(panel.dailyRecipeAccomplished);
         Assert.True(panel.firstDailyRecipeAccomplished);
         Assert.True(panel.accomplishedOverlay.activeSelf);
+        Press("DailyRecipeToggle");
+        Host.Wait(0.6f);
+        Assert.Equal(panel.openPosition, rt.anchoredPosition);
         NoErrors();
     }
 

@@ -94,11 +94,11 @@ public class MenuManager : MonoBehaviour {
         }
 
         if (bestScores.Length != nbrLevels) {
-            bestScores = new int[nbrLevels];
+            System.Array.Resize(ref bestScores, nbrLevels);
         }
 
         if (levelCompletions.Length != nbrLevels) {
-            levelCompletions = new int[nbrLevels];
+            System.Array.Resize(ref levelCompletions, nbrLevels);
         }
         if (worldPossession.Length != worlds.Count) {
             print("creating world possession");

@@ -127,8 +127,8 @@ public class GameEndManager : MonoBehaviour
                 foreach (ParticleSystem fx in SkewerDisplayManager.Instance.displays[currentDisplay].GetComponentsInChildren<ParticleSystem>())
                 {
                     fx.Play();
-                    SoundManager.Instance.PlaySound(SoundManager.Instance.partyCannon);
                 }
+                SoundManager.Instance.PlaySound(SoundManager.Instance.partyCannon);
             });
             GameManager.MainCamera.transform.DORotate(Vector3.right * 90f, cameraTransitionTime).SetEase(Ease.InOutExpo);
             GameManager.MainCamera.transform.DOMove(new Vector3(GameManager.MainCamera.transform.position.x, GameManager.MainCamera.transform.position.y, SkewerDisplayManager.Instance.displays[i].position.z), cameraTransitionTime).SetEase(Ease.InOutExpo).OnComplete(()=> 
@@ -160,7 +160,7 @@ public class GameEndManager : MonoBehaviour
             score += SkewerUIManager.Instance.currentBonusAmount;
             endMultiplierText.GetComponent<RectTransform>().localScale = Vector3.zero;
             endMultiplierText.GetComponent<RectTransform>().DOScale(Vector3.one, 0.4f).SetEase(Ease.OutBack, 1.01f);
-            scoreIncrement = Mathf.RoundToInt((score * SkewerUIManager.Instance.currentBonusAmount - score) / 20f);
+            scoreIncrement = Mathf.RoundToInt(SkewerUIManager.Instance.currentBonusAmount / 20f);
             if (scoreIncrement < 3)
                 scoreIncrement = 3;
             yield return new WaitForSeconds(endMultiplierDelay);
@@ -250,7 +250,6 @@ public class GameEndManager : MonoBehaviour
         if(levelCompletions.Length < 1)
         {
             levelCompletions = new int[1000];
-            return;
         }
         if (levelCompletions[SpawnManager.Instance.levelData.levelIndex] < 1)
         {

@@ -120,7 +120,7 @@ public class SoundManager : MonoBehaviour
 
     public IEnumerator PlaySoundCoroutine(Sound _sound)
     {
-        GameObject _receptacle = receptaclePool.Dequeue();
+        GameObject _receptacle = receptaclePool.Count > 0 ? receptaclePool.Dequeue() : Instantiate(templateReceptacle, transform);
 
         AudioSource source = _receptacle.GetComponent<AudioSource>();
         source.enabled = true;
@@ -129,14 +129,14 @@ public class SoundManager : MonoBehaviour
         source.pitch = Random.Range(_sound.minPitch, _sound.maxPitch);
 
         source.Play();
-        yield return new WaitForSeconds(source.clip.length);
+        yield return new WaitForSeconds(source.clip.length / source.pitch);
         source.enabled = false;
         receptaclePool.Enqueue(_receptacle);
     }
 
     public IEnumerator PlaySoundCoroutine(Sound _sound, float pitch)
     {
-        GameObject _receptacle = receptaclePool.Dequeue();
+        GameObject _receptacle = receptaclePool.Count > 0 ? receptaclePool.Dequeue() : Instantiate(templateReceptacle, transform);
 
         AudioSource source = _receptacle.GetComponent<AudioSource>();
         source.enabled = true;
@@ -145,7 +145,7 @@ public class SoundManager : MonoBehaviour
         source.pitch = pitch;
 
         source.Play();
-        yield return new WaitForSeconds(source.clip.length);
+        yield return new WaitForSeconds(source.clip.length / source.pitch);
         source.enabled = false;
         receptaclePool.Enqueue(_receptacle);
     }

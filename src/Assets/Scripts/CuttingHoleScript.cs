@@ -72,6 +72,7 @@ public class CuttingHoleScript : MonoBehaviour {
 				ingredientsToCut.Add(ingredientsFalling[i]);
 				GameManager.Instance.ingredients.Remove(ingredientsFalling[i]);
 				ingredientsFalling.Remove(ingredientsFalling[i]);
+				i--;
 				
 			}
 		}
@@ -129,7 +130,7 @@ public class CuttingHoleScript : MonoBehaviour {
 			}
 
 			//clean
-			Destroy(ingredientsToCut[0]);
+			Destroy(ingredientsToCut[0].gameObject);
 			ingredientsToCut.RemoveAt(0);
 			ingredientsToCutCopy.RemoveAt(0);
 		}

@@ -50,6 +50,9 @@ public class DataManager : MonoBehaviour {
 			data.recipes = GameRecipeManager.Instance.recipes;
 			data.levelCompletions = GameEndManager.Instance.levelCompletions;
 			data.ingredientsIntroduced = IngredientIntroductionManager.Instance.ingredientsIntroduced;
+			if (data.bestScores == null) {
+				data.bestScores = new int[data.levelCompletions.Length];
+			}
 			data.bestScores[SpawnManager.Instance.levelData.levelIndex] = ScoreManager.Instance.bestScore;
 			data.muted = GameManager.Instance.muted;
 			if (DailyRecipePanel.Instance != null) {

@@ -60,6 +60,7 @@ public class BarbecueScript : MonoBehaviour
 
             // We are using Cook as an activator of this detection system, but the function was changed
             // So now Cook is actually doing the ingredient changing.
+            changeColor = false;
             if(!ingredientCache.held)
                 changeColor = ingredientCache.OnCook();
 

@@ -50,7 +50,7 @@ public class BearZoneScript : MonoBehaviour
         if (!pawIsActive)
             return;
 
-        ingredientsHit = Physics.OverlapSphere(bearPawTransform.position, radius, ingredientsMask.value);
+        ingredientsHit = Physics.OverlapSphere(bearPawTransform.TransformPoint(offset), radius, ingredientsMask.value);
 
         for (int i = 0; i < ingredientsHit.Length; i++)
         {

@@ -84,7 +84,7 @@ public class InteractionManager : MonoBehaviour
         fingerPos = InputUtility.Position(fingerId);
         if (pressed || touching)
         {
-            Physics.Raycast(Camera.main.ScreenPointToRay(fingerPos), out groundHit, 999f, groundMask.value);
+            if (Physics.Raycast(Camera.main.ScreenPointToRay(fingerPos), out RaycastHit hit, 999f, groundMask.value)) groundHit = hit;
 
             groundHit.point = new Vector3(
                 Mathf.Clamp(groundHit.point.x, -kitchenBounds.x - offset.x, kitchenBounds.x - offset.x),

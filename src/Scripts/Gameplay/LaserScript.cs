@@ -84,6 +84,7 @@ public class LaserScript : MonoBehaviour
         for (int i = 0; i < ingredientsHit.Length; i++)
         {
             ingredientCache = ingredientsHit[i].GetComponent<IngredientScript>();
+            changeColor = false;
             if (!ingredientCache.held)
             {
                 changeColor = ingredientCache.OnCookImmediate();
@@ -134,7 +135,7 @@ public class LaserScript : MonoBehaviour
         {
             if (ping.transform != null)
             {
-                ping.myTransform.position = new Vector3(ping.transform.position.x, ping.transform.position.y, ping.transform.position.z);
+                ping.myTransform.position = new Vector3(ping.transform.position.x, ping.transform.position.y + ping.verticalOffset, ping.transform.position.z);
             }
         }
 

@@ -96,7 +96,7 @@ public class HotPlateScript : MonoBehaviour
             for (int q = 0; q < ingredientsHit.Length; q++)
             {
                 ingredientCache = ingredientsHit[q].GetComponent<IngredientScript>();
-                
+                changeColor = false;
                 if(ingredientCache.held == false)
                     changeColor = ingredientCache.OnCook();
 
@@ -190,6 +190,7 @@ public class HotPlateScript : MonoBehaviour
                 {
                     reference.ingredient.mat.color = Color.white;
                     reference.ingredient.cooking = false;
+                    reference.ingredient = null;
                 }
                 
                 reference.transform = null;

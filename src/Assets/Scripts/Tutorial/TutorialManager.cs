@@ -298,6 +298,7 @@ public class TutorialManager : MonoBehaviour
                     baseNextCondition = false;
                     baseStepIndex = 5;
                     BaseTutorialNextStep();
+                    return;
                 }
 
 
@@ -330,6 +331,7 @@ public class TutorialManager : MonoBehaviour
                     baseNextCondition = false;
                     baseStepIndex = 5;
                     BaseTutorialNextStep();
+                    return;
                 }
 
 

@@ -51,6 +51,7 @@ public class CharmBehaviour : AutonomousBehaviour {
             if (GameManager.Instance.ingredients[i] == ingredient) continue;
             if (GameManager.Instance.ingredients[i].held) continue;
             if (GameManager.Instance.ingredients[i].charmed) continue;
+            if (GameManager.Instance.ingredients[i].hugged) continue;
             if (GameManager.Instance.ingredients[i].frozen) continue;
             if (GameManager.Instance.ingredients[i].ingredient.resilient) continue;
             if ((GameManager.Instance.ingredients[i].cTransform.position - ingredient.cTransform.position).sqrMagnitude > charmDistance * charmDistance) continue;

@@ -43,9 +43,9 @@ public class WanderBehaviour : AutonomousBehaviour
     public override void OnBehaviourUpdate(IngredientScript ingredient)
     {
         base.OnBehaviourUpdate(ingredient);
+        bankValue = 0;
         if (ingredient.behaviourTimer < duration - turnSpeed)
         {
-            bankValue = 0;
             if (Physics.Raycast(ingredient.cTransform.position, (ingredient.cTransform.forward + ingredient.cTransform.right).normalized, out hitCache, sightDistance, choiceMask))
             {
                 bankValue += sightDistance - hitCache.distance;
