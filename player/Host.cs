@@ -42,7 +42,8 @@ public static class Host
     {
         Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name);
         if (button == null) return false;
-        button.onClick.Invoke();
+        try { button.onClick.Invoke(); }
+        catch (Exception e) { Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }   // as the event system logs a handler's exception
         Engine.Frame();
         return true;
     }

@@ -104,6 +104,7 @@ public static class Menu
             recipes.recipeRanks.Add(rank);
             RecipeRankButton rankButton = Button<RecipeRankButton>("RankButton" + letters[i], bookPoint + new Vector3(-3 + 2 * i, -6.5f, 10));
             rankButton.rankIndex = i;
+            rankButton.GetComponent<BoxCollider>().size = new Vector3(2f, 1.2f, 0.5f);   // two units apart: no overlap
             Kit.Fill(rankButton);
             page.recipeRankButtons.Add(rankButton);
             buttons.recipeBookButtons.Add(rankButton);

@@ -89,7 +89,8 @@ namespace UnityEngine
                 Time.EndFixed();
             }
             Send("Update");
-            DG.Tweening.DOTween.EngineUpdate(Time.deltaTime, Time.unscaledDeltaTime);
+            try { DG.Tweening.DOTween.EngineUpdate(Time.deltaTime, Time.unscaledDeltaTime); }
+            catch (Exception e) { Report(e); }
             StepCoroutines(false);
             Send("LateUpdate");
             inEndOfFrame = true;
