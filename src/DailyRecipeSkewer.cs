@@ -38,7 +38,7 @@ public class DailyRecipeSkewer : MonoBehaviour
         int i = 0;
         foreach (RecipeAmount amount in compoundIngredients)
         {
-            newIcon = Instantiate(icon.gameObject, iconsParent) as GameObject;
+            newIcon = Instantiate(icon.gameObject, iconsParent);
             icons.Add(newIcon.GetComponent<IngredientIconUI>());
             icons[i].SetAmount(amount);
 

@@ -35,7 +35,7 @@ public class GameEndSkewer : MonoBehaviour
         int i = 0;
         foreach (RecipeAmount amount in amounts)
         {
-            newIcon = Instantiate(icon.gameObject, iconsParent) as GameObject;
+            newIcon = Instantiate(icon.gameObject, iconsParent);
             newIcon.SetActive(true);
             icons.Add(newIcon.GetComponent<IngredientIconUI>());
             icons[i].SetAmount(amount);

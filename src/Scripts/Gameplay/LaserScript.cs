@@ -131,21 +131,21 @@ public class LaserScript : MonoBehaviour
 
         }
 
-        foreach (var ping in particlesReferences)
+        foreach (var reference in particlesReferences)
         {
-            if (ping.transform != null)
+            if (reference.transform != null)
             {
-                ping.myTransform.position = new Vector3(ping.transform.position.x, ping.transform.position.y + ping.verticalOffset, ping.transform.position.z);
+                reference.myTransform.position = new Vector3(reference.transform.position.x, reference.transform.position.y + reference.verticalOffset, reference.transform.position.z);
             }
         }
 
-        foreach (var ping in particlesReferences)
+        foreach (var reference in particlesReferences)
         {
             bool foundMatching = false;
             for (int i = 0; i < ingredientsHit.Length; i++)
             {
                 ingredientCache = ingredientsHit[i].GetComponent<IngredientScript>();
-                if (ping.transform == ingredientCache.cTransform)
+                if (reference.transform == ingredientCache.cTransform)
                 {
                     foundMatching = true;
                 }
@@ -153,8 +153,8 @@ public class LaserScript : MonoBehaviour
 
             if (!foundMatching)
             {
-                ping.transform = null;
-                ping.verticalOffset = 0f;
+                reference.transform = null;
+                reference.verticalOffset = 0f;
             }
         }
         

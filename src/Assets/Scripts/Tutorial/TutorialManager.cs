@@ -107,7 +107,7 @@ public class TutorialManager : MonoBehaviour
     public float constraintPresentationDelay;
 
     public float skewItButtonPresentationDelay;
-    private bool silenceCuck;
+    private bool silenceWoosh;
     [Space]
 
     [Header("Recipe Tutorial Step-Specific Values")]
@@ -454,7 +454,7 @@ public class TutorialManager : MonoBehaviour
 
     public IEnumerator StartBaseTutorial()
     {
-        silenceCuck = true;
+        silenceWoosh = true;
         yield return new WaitForSeconds(tutorialStartingDelay);
         baseStepIndex = -1;
         baseTutorialOngoing = true;
@@ -537,7 +537,7 @@ public class TutorialManager : MonoBehaviour
     {
         yield return new WaitForSeconds(tutorialStartingDelay);
         timerStepIndex = -1;
-        silenceCuck = true;
+        silenceWoosh = true;
         timerTutorialOngoing = true;
         TimerTutorialNextStep();
     }
@@ -608,7 +608,7 @@ public class TutorialManager : MonoBehaviour
         yield return new WaitForSeconds(tutorialStartingDelay);
         recipeStepIndex = -1;
         recipeTutorialOngoing = true;
-        silenceCuck = true;
+        silenceWoosh = true;
         SkipButton.Instance.Activate();
         RecipeTutorialNextStep();
         SpawnManager.Instance.canSpawn = false;
@@ -683,9 +683,9 @@ public class TutorialManager : MonoBehaviour
         if (!opening && !panelOpen)
         {
 
-            if (silenceCuck)
+            if (silenceWoosh)
             {
-                silenceCuck = false;
+                silenceWoosh = false;
             }
             else
             {
